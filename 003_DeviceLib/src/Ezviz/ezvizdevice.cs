@@ -19,11 +19,11 @@ namespace DeviceLib.Ezviz
 		/// <summary> timeout for retrieving recordings </summary>
 		private static readonly int RECORDINGS_TIMEOUT = 2000; // ms.
 
-		/// <summary> The base address for accessing authorization related Ezviz PlatformAPIs </summary>
-		public static readonly string AUTH_ADDRESS = "https://openauth.ezvizlife.com";
+		/// <summary> The base address for accessing authorization related Ezviz PlatformAPIs (appSetting EzvizAuthAddress) </summary>
+		public static readonly string AUTH_ADDRESS = System.Configuration.ConfigurationManager.AppSettings["EzvizAuthAddress"] ?? "https://openauth.ezvizlife.com";
 
-		/// <summary> The base address for accessing Ezviz PlatformAPIs </summary>
-		public static readonly string PLATFORM_ADDRESS = "https://open.ezvizlife.com";
+		/// <summary> The base address for accessing Ezviz PlatformAPIs (appSetting EzvizPlatformAddress) </summary>
+		public static readonly string PLATFORM_ADDRESS = System.Configuration.ConfigurationManager.AppSettings["EzvizPlatformAddress"] ?? "https://open.ezvizlife.com";
 
 		/// <summary> APP_KEY from the developoer registration </summary>
 		public static readonly string APP_KEY = "YOUR_APP_KEY";
@@ -641,16 +641,16 @@ namespace DeviceLib.Ezviz
 					// the device session is used.
 					if (this.SessionIdStrChannels.Count > 0 && this.SessionIdStrChannels.Count > aChannel)
 					{
-						id = HKNetSDKCS.OpenSDK_StartRealPlay(this.SessionIdStrChannels[aChannel], aHWnd, this.GetChannelId(aChannel), this.AccessTokenStr, anIsHD ? HKNetSDKCS.VideoLevel.VIDEO_LEVEL_HD : HKNetSDKCS.VideoLevel.VIDEO_LEVEL_FLUNET, this.StreamKey, APP_KEY, 0);
+						id = HKNetSDKCS.OpenSDK_StartRealPlay(this.SessionIdStrChannels[aChannel], aHWnd, this.GetChannelId(aChannel), this.AccessTokenStr, anIsHD ? HKNetSDKCS.VideoLevel.VideoClear : HKNetSDKCS.VideoLevel.VideoSmooth, this.StreamKey, APP_KEY, 0);
 					}
 					else
 					{
-						id = HKNetSDKCS.OpenSDK_StartRealPlay(this.SessionIdStr, aHWnd, this.GetChannelId(aChannel), this.AccessTokenStr, anIsHD ? HKNetSDKCS.VideoLevel.VIDEO_LEVEL_HD : HKNetSDKCS.VideoLevel.VIDEO_LEVEL_FLUNET, this.StreamKey, APP_KEY, 0);
+						id = HKNetSDKCS.OpenSDK_StartRealPlay(this.SessionIdStr, aHWnd, this.GetChannelId(aChannel), this.AccessTokenStr, anIsHD ? HKNetSDKCS.VideoLevel.VideoClear : HKNetSDKCS.VideoLevel.VideoSmooth, this.StreamKey, APP_KEY, 0);
 					}
 				}
 				else
 				{
-					id = HKNetSDKCS.OpenSDK_StartRealPlay(this.SessionIdStr, aHWnd, this.GetChannelId(aChannel), this.AccessTokenStr, anIsHD ? HKNetSDKCS.VideoLevel.VIDEO_LEVEL_HD : HKNetSDKCS.VideoLevel.VIDEO_LEVEL_FLUNET, this.StreamKey, APP_KEY, 0);
+					id = HKNetSDKCS.OpenSDK_StartRealPlay(this.SessionIdStr, aHWnd, this.GetChannelId(aChannel), this.AccessTokenStr, anIsHD ? HKNetSDKCS.VideoLevel.VideoClear : HKNetSDKCS.VideoLevel.VideoSmooth, this.StreamKey, APP_KEY, 0);
 				}
 
 				// Error 200002 means a connection error. A fresh device session is allocated and
@@ -663,16 +663,16 @@ namespace DeviceLib.Ezviz
 					{
 						if (this.SessionIdStrChannels.Count > 0 && this.SessionIdStrChannels.Count > aChannel)
 						{
-							id = HKNetSDKCS.OpenSDK_StartRealPlay(this.SessionIdStrChannels[aChannel], aHWnd, this.GetChannelId(aChannel), this.AccessTokenStr, anIsHD ? HKNetSDKCS.VideoLevel.VIDEO_LEVEL_HD : HKNetSDKCS.VideoLevel.VIDEO_LEVEL_FLUNET, this.StreamKey, APP_KEY, 0);
+							id = HKNetSDKCS.OpenSDK_StartRealPlay(this.SessionIdStrChannels[aChannel], aHWnd, this.GetChannelId(aChannel), this.AccessTokenStr, anIsHD ? HKNetSDKCS.VideoLevel.VideoClear : HKNetSDKCS.VideoLevel.VideoSmooth, this.StreamKey, APP_KEY, 0);
 						}
 						else
 						{
-							id = HKNetSDKCS.OpenSDK_StartRealPlay(this.SessionIdStr, aHWnd, this.GetChannelId(aChannel), this.AccessTokenStr, anIsHD ? HKNetSDKCS.VideoLevel.VIDEO_LEVEL_HD : HKNetSDKCS.VideoLevel.VIDEO_LEVEL_FLUNET, this.StreamKey, APP_KEY, 0);
+							id = HKNetSDKCS.OpenSDK_StartRealPlay(this.SessionIdStr, aHWnd, this.GetChannelId(aChannel), this.AccessTokenStr, anIsHD ? HKNetSDKCS.VideoLevel.VideoClear : HKNetSDKCS.VideoLevel.VideoSmooth, this.StreamKey, APP_KEY, 0);
 						}
 					}
 					else
 					{
-						id = HKNetSDKCS.OpenSDK_StartRealPlay(this.SessionIdStr, aHWnd, this.GetChannelId(aChannel), this.AccessTokenStr, anIsHD ? HKNetSDKCS.VideoLevel.VIDEO_LEVEL_HD : HKNetSDKCS.VideoLevel.VIDEO_LEVEL_FLUNET, this.StreamKey, APP_KEY, 0);
+						id = HKNetSDKCS.OpenSDK_StartRealPlay(this.SessionIdStr, aHWnd, this.GetChannelId(aChannel), this.AccessTokenStr, anIsHD ? HKNetSDKCS.VideoLevel.VideoClear : HKNetSDKCS.VideoLevel.VideoSmooth, this.StreamKey, APP_KEY, 0);
 					}
 				}
 
@@ -752,7 +752,7 @@ namespace DeviceLib.Ezviz
 			try
 			{
 				// Zoom and focus step must be 1.
-				HKNetSDKCS.OpenSDK_PTZCtrl(this.SessionIdStr, this.AccessTokenStr, this.GetChannelId(aChannel), HKNetSDKCS.PTZCommand.ZOOM_IN, aStop ? HKNetSDKCS.PTZAction.STOP : HKNetSDKCS.PTZAction.START, 1, 0); // ZOOM/FOCUS STEP HAS TO BE 1
+				HKNetSDKCS.OpenSDK_PTZCtrl(this.SessionIdStr, this.AccessTokenStr, this.GetChannelId(aChannel), HKNetSDKCS.PTZCommand.ZOOMIN, aStop ? HKNetSDKCS.PTZAction.STOP : HKNetSDKCS.PTZAction.START, 1, 0); // ZOOM/FOCUS STEP HAS TO BE 1
 			}
 			catch (Exception ex)
 			{
@@ -770,7 +770,7 @@ namespace DeviceLib.Ezviz
 		{
 			try
 			{
-				HKNetSDKCS.OpenSDK_PTZCtrl(this.SessionIdStr, this.AccessTokenStr, this.GetChannelId(aChannel), HKNetSDKCS.PTZCommand.ZOOM_OUT, aStop ? HKNetSDKCS.PTZAction.STOP : HKNetSDKCS.PTZAction.START, 1, 0); // ZOOM/FOCUS STEP HAS TO BE 1
+				HKNetSDKCS.OpenSDK_PTZCtrl(this.SessionIdStr, this.AccessTokenStr, this.GetChannelId(aChannel), HKNetSDKCS.PTZCommand.ZOOMOUT, aStop ? HKNetSDKCS.PTZAction.STOP : HKNetSDKCS.PTZAction.START, 1, 0); // ZOOM/FOCUS STEP HAS TO BE 1
 			}
 			catch (Exception ex)
 			{
@@ -864,7 +864,7 @@ namespace DeviceLib.Ezviz
 		{
 			try
 			{
-				HKNetSDKCS.OpenSDK_PTZCtrl(this.SessionIdStr, this.AccessTokenStr, this.GetChannelId(aChannel), HKNetSDKCS.PTZCommand.FOCUS_NEAR, aStop ? HKNetSDKCS.PTZAction.STOP : HKNetSDKCS.PTZAction.START, 1, 0);
+				HKNetSDKCS.OpenSDK_PTZCtrl(this.SessionIdStr, this.AccessTokenStr, this.GetChannelId(aChannel), HKNetSDKCS.PTZCommand.FOCUSNEAR, aStop ? HKNetSDKCS.PTZAction.STOP : HKNetSDKCS.PTZAction.START, 1, 0);
 			}
 			catch (Exception ex)
 			{
@@ -882,7 +882,7 @@ namespace DeviceLib.Ezviz
 		{
 			try
 			{
-				HKNetSDKCS.OpenSDK_PTZCtrl(this.SessionIdStr, this.AccessTokenStr, this.GetChannelId(aChannel), HKNetSDKCS.PTZCommand.FOCUS_FAR, aStop ? HKNetSDKCS.PTZAction.STOP : HKNetSDKCS.PTZAction.START, 1, 0);
+				HKNetSDKCS.OpenSDK_PTZCtrl(this.SessionIdStr, this.AccessTokenStr, this.GetChannelId(aChannel), HKNetSDKCS.PTZCommand.FOCUSFAR, aStop ? HKNetSDKCS.PTZAction.STOP : HKNetSDKCS.PTZAction.START, 1, 0);
 			}
 			catch (Exception ex)
 			{
@@ -974,7 +974,7 @@ namespace DeviceLib.Ezviz
 				string stopTimeStr = anEndTime.ToString(dateTimeFormat);
 				// 0 means the search started. Results arrive asynchronously through
 				// MessageHandlerCallback, not from this call.
-				retval = HKNetSDKCS.OpenSDK_StartSearch(this.SessionIdStr, this.GetChannelId(aChannel), this.AccessTokenStr, startTimeStr, stopTimeStr, 0);
+				retval = HKNetSDKCS.OpenSDK_StartSearch(this.AccessTokenStr, this.GetChannelId(aChannel), this.SessionIdStr, startTimeStr, stopTimeStr, 0);
 				if (retval == 0)
 				{
 					// search file result in Json format
