@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
+using System.Threading.Tasks;
 using DeviceLib;
 using DeviceLib.Ezviz;
 using DeviceLib.src.Ezviz;
@@ -127,16 +128,16 @@ namespace Tests
         }
 
         [Fact]
-        public void PlayWithPtzAndPresets()
+        public async Task PlayWithPtzAndPresets()
         {
             Device theHall = this.CloudDevice("SN100");
             Assert.Equal(2, theHall.NumAnalogChannels + theHall.NumIPChannels);
             int thePlayId = DeviceManager.Play(theHall, 1, IntPtr.Zero, true, true);
             Assert.Equal(0, HKNetSDKCS.HKNetSDKCS.OpenSDK_GetLastErrorCode());
 
-            DeviceManager.Up(theHall, 1, false, thePlayId, 1).Wait();
+            await DeviceManager.Up(theHall, 1, false, thePlayId, 1);
             Assert.Equal(0, HKNetSDKCS.HKNetSDKCS.OpenSDK_GetLastErrorCode());
-            DeviceManager.Up(theHall, 1, true, thePlayId, 1).Wait();
+            await DeviceManager.Up(theHall, 1, true, thePlayId, 1);
             Assert.Equal(0, HKNetSDKCS.HKNetSDKCS.OpenSDK_GetLastErrorCode());
 
             int theIndex = EzvizSDKAddon.SetPositionToPresetIndexByHttp(EzvizDevice.PLATFORM_ADDRESS, theHall.AccessTokenStr, "SN100", 1);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using DeviceLib;
 using DeviceLib.FendatorSmart;
 using GALRIZO;
@@ -60,7 +61,7 @@ namespace Tests
         }
 
         [Fact]
-        public void WrongPortAndOfflineRecorderAreOffline()
+        public void WrongPortIsOffline()
         {
             Assert.Equal(Device.DeviceStatus.DEVICE_OFFLINE, DeviceManager.CreateDevice(ADDRESS, 1234, USER, PASSWORD, -1).Status);
         }
@@ -76,27 +77,27 @@ namespace Tests
         }
 
         [Fact]
-        public void PtzMoveOnTheLivePlay()
+        public async Task PtzMoveOnTheLivePlay()
         {
             int thePlayId = DeviceManager.Play(theRecorder, 0, IntPtr.Zero, false, true);
-            DeviceManager.Up(theRecorder, 0, false, thePlayId, 1).Wait();
+            await DeviceManager.Up(theRecorder, 0, false, thePlayId, 1);
             Assert.Equal((uint)BELROREX.NET_SDK_SUCCESS, BELROREX.NET_SDK_GetLastError());
-            DeviceManager.Up(theRecorder, 0, true, thePlayId, 1).Wait();
+            await DeviceManager.Up(theRecorder, 0, true, thePlayId, 1);
             Assert.Equal((uint)BELROREX.NET_SDK_SUCCESS, BELROREX.NET_SDK_GetLastError());
 
             DeviceManager.Stop(theRecorder, thePlayId);
-            DeviceManager.Left(theRecorder, 0, false, thePlayId, 1).Wait();
+            await DeviceManager.Left(theRecorder, 0, false, thePlayId, 1);
             Assert.Equal((uint)BELROREX.NET_SDK_PARAMETER_ERROR, BELROREX.NET_SDK_GetLastError());
         }
 
         [Fact]
-        public void PresetMoveNeedsAKeptPreset()
+        public async Task PresetMoveNeedsAKeptPreset()
         {
             int thePlayId = DeviceManager.Play(theRecorder, 2, IntPtr.Zero, false, true);
-            DeviceManager.MoveToPresetPosition(theRecorder, 2, 7, thePlayId).Wait();
+            await DeviceManager.MoveToPresetPosition(theRecorder, 2, 7, thePlayId);
             Assert.Equal((uint)BELROREX.NET_SDK_PARAMETER_ERROR, BELROREX.NET_SDK_GetLastError());
             theRecorder.SetPositionToPresetIndex(2, 7, thePlayId);
-            DeviceManager.MoveToPresetPosition(theRecorder, 2, 7, thePlayId).Wait();
+            await DeviceManager.MoveToPresetPosition(theRecorder, 2, 7, thePlayId);
             Assert.Equal((uint)BELROREX.NET_SDK_SUCCESS, BELROREX.NET_SDK_GetLastError());
         }
 
@@ -141,29 +142,29 @@ namespace Tests
         }
 
         [Fact]
-        public void LiveRecordingToAFile()
+        public async Task LiveRecordingToAFile()
         {
             Tuple<int, string> theRecording = DeviceManager.StartLiveVideoSave(theRecorder, 1, Path.Combine(theFolder, "live"), true);
-            DeviceManager.StopLiveVideoSave(theRecorder, theRecording.Item1).Wait();
+            await DeviceManager.StopLiveVideoSave(theRecorder, theRecording.Item1);
             string[] theLines = File.ReadAllLines(theRecording.Item2);
             Assert.StartsWith("DVR live record channel=1", theLines[0]);
             Assert.StartsWith("end=", theLines.Last());
         }
 
         [Fact]
-        public void PlaybackPauseResumeAndStop()
+        public async Task PlaybackPauseResumeAndStop()
         {
             int thePlayId = DeviceManager.Playback(theRecorder, 0, START, STOP, IntPtr.Zero, true, true);
             Assert.NotEqual(-1, thePlayId);
-            DeviceManager.PausePlayback(theRecorder, thePlayId, true).Wait();
+            await DeviceManager.PausePlayback(theRecorder, thePlayId, true);
             Assert.Equal((uint)BELROREX.NET_SDK_SUCCESS, BELROREX.NET_SDK_GetLastError());
-            DeviceManager.PausePlayback(theRecorder, thePlayId, true).Wait();
+            await DeviceManager.PausePlayback(theRecorder, thePlayId, true);
             Assert.Equal((uint)BELROREX.NET_SDK_ORDER_ERROR, BELROREX.NET_SDK_GetLastError());
-            DeviceManager.PausePlayback(theRecorder, thePlayId, false).Wait();
+            await DeviceManager.PausePlayback(theRecorder, thePlayId, false);
             Assert.Equal((uint)BELROREX.NET_SDK_SUCCESS, BELROREX.NET_SDK_GetLastError());
-            DeviceManager.StopPlayback(theRecorder, thePlayId).Wait();
+            await DeviceManager.StopPlayback(theRecorder, thePlayId);
             Assert.Equal((uint)BELROREX.NET_SDK_SUCCESS, BELROREX.NET_SDK_GetLastError());
-            DeviceManager.StopPlayback(theRecorder, thePlayId).Wait();
+            await DeviceManager.StopPlayback(theRecorder, thePlayId);
             Assert.Equal((uint)BELROREX.NET_SDK_PARAMETER_ERROR, BELROREX.NET_SDK_GetLastError());
         }
 

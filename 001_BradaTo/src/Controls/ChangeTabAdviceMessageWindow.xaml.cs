@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls;
-using LibDevice;
+using DeviceLib;
 using System.Windows.Media.Animation;
 
 namespace BradaTo.Controls

@@ -33,7 +33,7 @@ namespace BradaTo.Controls
 
             for (int i = 0; i < ((BradaToViewModel)DataContext).ConnectedDevice.NumChannels; i++)
             {
-                theChannels[i] = new RecordingChannel(i, Resources.ChannelLabel + " " + (i+1) );
+                theChannels[i] = new RecordingChannel(i, Properties.Resources.ChannelLabel + " " + (i+1) );
             }
 
             theChannelList = new SelectionList<RecordingChannel>(theChannels);

@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Controls;
-using LibDevice;
+using DeviceLib;
 using System.Windows.Media.Animation;
 using BradaTo.ViewModel;
 

@@ -1,4 +1,4 @@
-using LibDevice;
+using DeviceLib;
 using System.Windows;
 using System.Windows.Input;
 

@@ -60,7 +60,7 @@ namespace BradaTo.Converters
                 }
             }
             theImageUrl += ".png";
-            return new BitmapImage(new Uri(theImageUrl, UriKind.Relative));
+            return new BitmapImage(new Uri(theImageUrl, UriKind.Absolute));
         }
 
         public object[] ConvertBack(object aValue, Type[] aTargetTypes, object aParameter, System.Globalization.CultureInfo aCulture)

@@ -56,10 +56,28 @@ namespace BradaTo.ViewModel {
          new DeviceStatus(DeviceLib.Device.DeviceStatus.UNKNOWN_DEVICE, Properties.Resources.DeviceStatusUnknown);
 
       /// <summary>
-      /// All the possible statuses.
+      /// The device not connected state.
+      /// </summary>
+      public static readonly DeviceStatus DEVICE_NOT_CONNECTED =
+         new DeviceStatus(DeviceLib.Device.DeviceStatus.DEVICE_NOT_CONNECTED, Properties.Resources.DeviceStatusUnresponsive);
+
+      /// <summary>
+      /// The operation failed state.
+      /// </summary>
+      public static readonly DeviceStatus OPERATION_FAILED =
+         new DeviceStatus(DeviceLib.Device.DeviceStatus.OPERATION_FAILED, Properties.Resources.DeviceStatusUnresponsive);
+
+      /// <summary>
+      /// The refused token state.
+      /// </summary>
+      public static readonly DeviceStatus DEVICE_TOKEN_INVALID =
+         new DeviceStatus(DeviceLib.Device.DeviceStatus.DEVICE_TOKEN_INVALID, Properties.Resources.DeviceStatusWrongCredentials);
+
+      /// <summary>
+      /// All the possible statuses, in the order of DeviceLib.Device.DeviceStatus.
       /// </summary>
       public static readonly List<DeviceStatus> Statuses =
-         new List<DeviceStatus> { EVERYTHING_OK, WRONG_CREDENTIALS, ACCOUNT_BLOCKED, DEVICE_OFFLINE, MAX_USERS, UNKNOWN_DEVICE };
+         new List<DeviceStatus> { EVERYTHING_OK, WRONG_CREDENTIALS, ACCOUNT_BLOCKED, DEVICE_OFFLINE, MAX_USERS, UNKNOWN_DEVICE, DEVICE_NOT_CONNECTED, OPERATION_FAILED, DEVICE_TOKEN_INVALID };
 
 
       /// <summary>

@@ -397,15 +397,20 @@ namespace DeviceLib.FendatorSmart
 
         public override int StopPlayback(int aPlayId)
         {
-            return BELROREX.NET_SDK_StopPlayBack(new IntPtr(aPlayId)) ? 0 : -1;
+            return PlaybackControl(aPlayId, BELROREX.NET_SDK_PLAYCTRL_TYPE.NET_SDK_PLAYCTRL_STOP);
         }
 
         /// <summary> True pauses and false resumes, as for EZVIZ devices. </summary>
         public override int PausePlayback(int aPlayId, bool aResume)
         {
+            return PlaybackControl(aPlayId, aResume ? BELROREX.NET_SDK_PLAYCTRL_TYPE.NET_SDK_PLAYCTRL_PAUSE : BELROREX.NET_SDK_PLAYCTRL_TYPE.NET_SDK_PLAYCTRL_RESUME);
+        }
+
+        /// <summary> Gives 0 when the playback takes the control, else -1. </summary>
+        private static int PlaybackControl(int aPlayId, BELROREX.NET_SDK_PLAYCTRL_TYPE aControl)
+        {
             uint thePosition = 0;
-            BELROREX.NET_SDK_PLAYCTRL_TYPE theControl = aResume ? BELROREX.NET_SDK_PLAYCTRL_TYPE.NET_SDK_PLAYCTRL_PAUSE : BELROREX.NET_SDK_PLAYCTRL_TYPE.NET_SDK_PLAYCTRL_RESUME;
-            return BELROREX.NET_SDK_PlayBackControl(aPlayId, theControl, 0, ref thePosition) ? 0 : -1;
+            return BELROREX.NET_SDK_PlayBackControl(aPlayId, aControl, 0, ref thePosition) ? 0 : -1;
         }
 
         /// <summary> Adds one record per file the recorder holds in the range; 0, or -1 when the search fails. </summary>
