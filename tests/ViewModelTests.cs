@@ -19,6 +19,7 @@ namespace Tests
     {
         private readonly EzvizPlatform thePlatform;
         private readonly string theFolder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "bradato-" + Guid.NewGuid())).FullName;
+        private readonly string theDataFolder;
         private readonly BradaToViewModel theViewModel;
         private readonly List<string> theChanges = new List<string>();
 
@@ -26,7 +27,8 @@ namespace Tests
         {
             thePlatform = aPlatform;
             thePlatform.Reset();
-            theViewModel = new BradaToViewModel(theFolder);
+            theDataFolder = Path.Combine(theFolder, "data");
+            theViewModel = new BradaToViewModel(theDataFolder);
             theViewModel.PropertyChanged += (aSender, anArgs) => theChanges.Add(anArgs.PropertyName);
         }
 
@@ -77,7 +79,7 @@ namespace Tests
             theViewModel.EditDeviceCommand.Execute(null);
             Assert.Equal("EditDeviceAdded", theChanges.Last());
             Assert.False(theDevice.IsInEditMode);
-            Assert.Equal("Lobby", new BradaToViewModel(theFolder).theDevices.Single().FriendlyName);
+            Assert.Equal("Lobby", new BradaToViewModel(theDataFolder).theDevices.Single().FriendlyName);
 
             theViewModel.ConnectDevice(theDevice);
             theDevice.BeginEdit();
@@ -134,7 +136,7 @@ namespace Tests
 
             theViewModel.theFavouriteDevices[0].FavouriteUnchecked = true;
             theViewModel.PurgeFavouritesCommand.Execute(null);
-            Assert.Equal(new[] { 3 }, new BradaToViewModel(theFolder).theFavouriteDevices.Select(x => x.FavouriteChannelNumber));
+            Assert.Equal(new[] { 3 }, new BradaToViewModel(theDataFolder).theFavouriteDevices.Select(x => x.FavouriteChannelNumber));
         }
 
         [Fact]
@@ -145,13 +147,13 @@ namespace Tests
             theViewModel.AddFavourite(2);
             theViewModel.VideoDefaultFolder = theFolder + "/videos/";
 
-            BradaToViewModel theReadBack = new BradaToViewModel(theFolder);
+            BradaToViewModel theReadBack = new BradaToViewModel(theDataFolder);
             DeviceViewModel theDevice = theReadBack.theDevices.Single();
             Assert.Equal(new object[] { "Hall", RecorderTests.ADDRESS, 9008, RecorderTests.USER, RecorderTests.PASSWORD, 4 }, new object[] { theDevice.FriendlyName, theDevice.IpAddress, theDevice.Port, theDevice.Username, theDevice.Password, theDevice.NumChannels });
             Assert.Equal(2, theReadBack.theFavouriteDevices.Single().FavouriteChannelNumber);
             Assert.Equal(theFolder + "/videos/", theReadBack.VideoDefaultFolder);
 
-            string theFile = Encoding.UTF8.GetString(File.ReadAllBytes(Path.Combine(theFolder, "devices.dat")));
+            string theFile = Encoding.UTF8.GetString(File.ReadAllBytes(Path.Combine(theDataFolder, "devices.dat")));
             Assert.DoesNotContain("Hall", theFile);
             Assert.DoesNotContain(RecorderTests.PASSWORD, theFile);
         }
@@ -232,7 +234,7 @@ namespace Tests
             theViewModel.SafeCode = "SECRET";
             theViewModel.SaveDeviceConfig();
             Assert.Equal("SECRET", theOffice.SecretKey);
-            Assert.Equal("SECRET", new BradaToViewModel(theFolder).theDevices.Single(x => x.IpAddress == "SN200").SecretKey);
+            Assert.Equal("SECRET", new BradaToViewModel(theDataFolder).theDevices.Single(x => x.IpAddress == "SN200").SecretKey);
             theOffice.Play(IntPtr.Zero, 0, false, true);
             Assert.Equal(0, HKNetSDKCS.HKNetSDKCS.OpenSDK_GetLastErrorCode());
         }

@@ -105,7 +105,7 @@ namespace BradaTo.ViewModel
             this.DeleteDeviceCommand = new RelayCommand(this.DeleteDevice, () => this.ModifiedDevice != null && this.theDevices.Contains(this.ModifiedDevice));
             this.PurgeFavouritesCommand = new RelayCommand(this.PurgeFavourites);
 
-            SavedData theData = this.Load();
+            SavedData theData = File.Exists(this.theDataFile) ? this.Load() : new SavedData();
             theData.Devices.ForEach(this.theDevices.Add);
             theData.Favourites.ForEach(this.theFavouriteDevices.Add);
             this.thePictureDefaultFolder = theData.PictureFolder ?? Environment.GetFolderPath(Environment.SpecialFolder.MyPictures) + Path.DirectorySeparatorChar;
@@ -334,31 +334,30 @@ namespace BradaTo.ViewModel
             }
         }
 
-        /// <summary> Reads the encrypted data file; an empty list when there is none or it cannot be read. </summary>
+        /// <summary> Reads the encrypted data file; an empty list when it cannot be read. </summary>
         private SavedData Load()
         {
             string thePlainFile = this.theDataFile + ".tmp";
             try
             {
-                if (File.Exists(this.theDataFile))
+                FileEncrypter.DecryptFile(this.theDataFile, thePlainFile, DATA_KEY);
+                using (FileStream theStream = File.OpenRead(thePlainFile))
                 {
-                    FileEncrypter.DecryptFile(this.theDataFile, thePlainFile, DATA_KEY);
-                    using (FileStream theStream = File.OpenRead(thePlainFile))
-                    {
-                        return Serializer.Deserialize<SavedData>(theStream);
-                    }
+                    return Serializer.Deserialize<SavedData>(theStream);
                 }
             }
             catch (Exception ex)
             {
                 Console.WriteLine(ex.StackTrace);
+                return new SavedData();
             }
             finally
             {
-                File.Delete(thePlainFile);
+                if (File.Exists(thePlainFile))
+                {
+                    File.Delete(thePlainFile);
+                }
             }
-
-            return new SavedData();
         }
 
         /// <summary> Writes the devices, favourites and folders to the encrypted data file. </summary>
@@ -387,7 +386,10 @@ namespace BradaTo.ViewModel
             }
             finally
             {
-                File.Delete(thePlainFile);
+                if (File.Exists(thePlainFile))
+                {
+                    File.Delete(thePlainFile);
+                }
             }
         }
 
