@@ -225,7 +225,7 @@ namespace BradaTo.View
         private void ButtonSnapshot_Click(object sender, RoutedEventArgs e)
         {
             DeviceViewModel theDevice = this.theViewModel.ConnectedDevice;
-            theDevice?.GetSnapshot(this.Channel, this.theViewModel.PictureDefaultFolder + $"{theDevice.FriendlyName}_{this.Channel + 1}_{DateTime.Now:yyyyMMdd_HHmmss}");
+            theDevice?.GetSnapshot(this.Channel, BradaToViewModel.FileName(this.theViewModel.PictureDefaultFolder, theDevice, this.Channel));
         }
 
         private void ButtonRecord_Click(object sender, RoutedEventArgs e)

@@ -636,7 +636,7 @@ namespace BradaTo.ViewModel
         }
 
         /// <summary> A file name in a folder for a channel of a device, made from its name and the time. </summary>
-        private static string FileName(string aFolder, DeviceViewModel aDevice, int aChannel)
+        public static string FileName(string aFolder, DeviceViewModel aDevice, int aChannel)
         {
             string theName = $"{aDevice.FriendlyName}_{aChannel + 1}_{DateTime.Now:yyyyMMdd_HHmmss}";
             return aFolder + string.Concat(theName.Select(x => Path.GetInvalidFileNameChars().Contains(x) ? '_' : x));

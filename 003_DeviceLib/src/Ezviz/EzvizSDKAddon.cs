@@ -103,7 +103,7 @@ namespace DeviceLib.src.Ezviz
             {
                 return int.TryParse((string)JObject.Parse(aBody)["code"], out theCode) ? theCode : -1;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return -1;
             }
