@@ -101,7 +101,7 @@ enum kind { K_FREE, K_USER, K_LIVE, K_PLAY, K_FIND, K_DOWN, K_ALARM };
 struct obj {
     int id, kind, user, channel; /* user = owning user id (0 for a user itself) */
     FILE *save;                  /* live: open NET_SDK_SaveLiveData file */
-    int paused;                  /* playback */
+    int paused, audio;           /* playback */
     unsigned pos, span;          /* playback: position and length in seconds */
     long long cur, stop;         /* find: start of the next record, end of the range */
     int index;                   /* find: number of the next record */
@@ -525,7 +525,8 @@ EXPORT void *NET_SDK_PlayBackByTime(int uid, const int *chans, int n, const DD_T
 
 /* Codes: 0 PAUSE, 1 FF, 2 REW, 3 RESUME, 4 STOP, 5 FRAME, 6 NORMAL, 7 STARTAUDIO, 8 STOPAUDIO,
  * 9 AUDIOVOLUME (in 0..10000), 10 SETPOS (in = seconds from start, clamped to the range).
- * STOP closes the handle and works offline; out receives the position in seconds. */
+ * STOP closes the handle and works offline; out receives the position in seconds.
+ * STOPAUDIO and AUDIOVOLUME need the playback's audio started. */
 EXPORT int NET_SDK_PlayBackControl(int h, int code, unsigned in, unsigned *out)
 {
     struct obj *o;
@@ -535,10 +536,12 @@ EXPORT int NET_SDK_PlayBackControl(int h, int code, unsigned in, unsigned *out)
     if (!o || code < 0 || code > 10) err = NET_SDK_PARAMETER_ERROR;
     else if (code != 4 && offline()) err = NET_SDK_NETWORK_NOT_CONNECT;
     else if ((code == 0 && o->paused) || (code == 3 && !o->paused)) err = NET_SDK_ORDER_ERROR;
+    else if ((code == 8 || code == 9) && !o->audio) err = NET_SDK_ORDER_ERROR;
     else if (code == 9 && in > 10000) err = NET_SDK_PARAMETER_ERROR;
     if (!err) {
         if (out) *out = o->pos;
         if (code == 0 || code == 3) o->paused = code == 0;
+        else if (code == 7 || code == 8) o->audio = code == 7;
         else if (code == 10) o->pos = in < o->span ? in : o->span;
         else if (code == 4) release(o);
     }

@@ -4,9 +4,11 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using BradaTo.Controls;
 using BradaTo.Helpers;
 using BradaTo.ViewModel;
+using GALRIZO;
 using Xunit;
 
 namespace Tests
@@ -57,10 +59,16 @@ namespace Tests
             Assert.Equal(DeviceStatus.EVERYTHING_OK, theDevice.Status);
             Assert.Equal(4, theDevice.NumChannels);
             Assert.Equal(9008, theDevice.Port);
+        }
 
+        [Fact]
+        public void AFailedAddKeepsWhyOnTheNewDevice()
+        {
             this.NewRecorder("Shed", "wrong");
             Assert.Equal("NewDeviceFailed", theChanges.Last());
-            Assert.Single(theViewModel.theDevices);
+            Assert.Empty(theViewModel.theDevices);
+            Assert.Equal(DeviceStatus.WRONG_CREDENTIALS, theViewModel.NewDevice.Status);
+            Assert.Equal(new[] { "Shed", RecorderTests.ADDRESS, RecorderTests.USER, "wrong" }, new[] { theViewModel.NewDevice.FriendlyName, theViewModel.NewDevice.IpAddress, theViewModel.NewDevice.Username, theViewModel.NewDevice.Password });
         }
 
         [Fact]
@@ -139,6 +147,24 @@ namespace Tests
             Assert.Equal(new[] { 3 }, new BradaToViewModel(theDataFolder).theFavouriteDevices.Select(x => x.FavouriteChannelNumber));
         }
 
+        /// <summary> The favourites window's Save puts a new favourites device in place of the connected one. </summary>
+        [Fact]
+        public void FavouritesPlayAfterTheFavouritesWindowsSave()
+        {
+            theViewModel.ConnectDevice(this.NewRecorder("Hall"));
+            theViewModel.AddFavourite(0);
+            theViewModel.AddFavourite(3);
+            theViewModel.ConnectToFavourites();
+            DeviceViewModel theReplaced = theViewModel.ConnectedDevice;
+
+            theViewModel.theFavouriteDevices[0].FavouriteUnchecked = true;
+            theViewModel.PurgeFavouritesCommand.Execute(null);
+            theViewModel.ConnectedDevice = new DeviceViewModel(theViewModel.theFavouriteDevices);
+            Assert.False(theReplaced.IsOnline);
+            Assert.Equal(1, theViewModel.ConnectedDevice.NumChannels);
+            Assert.NotEqual(-1, theViewModel.ConnectedDevice.Play(IntPtr.Zero, 0, false, true));
+        }
+
         [Fact]
         public void SavedListIsReadBackFromTheEncryptedFile()
         {
@@ -201,6 +227,31 @@ namespace Tests
             Assert.Equal(100, theViewModel.DownloadProgress);
             Assert.Equal(new[] { "DVR backup channel=1 start=2026-12-01 10:00:00 stop=2026-12-01 11:59:00", "DVR backup channel=3 start=2026-12-01 10:00:00 stop=2026-12-01 11:59:00" },
                 Directory.GetFiles(theFolder, "*.avi").OrderBy(x => x).Select(x => File.ReadLines(x).First()));
+        }
+
+        /// <summary> The main window's sound and fisheye check boxes, on a live play and a playback. </summary>
+        [Fact]
+        public void SoundAndFisheyeReachTheRecorder()
+        {
+            theViewModel.ConnectDevice(this.NewRecorder("Hall"));
+            DeviceViewModel theDevice = theViewModel.ConnectedDevice;
+            int theLive = theDevice.Play(IntPtr.Zero, 1, false, true);
+            theDevice.EnableAudio(theLive);
+            Assert.True(SpinWait.SpinUntil(() => BELROREX.NET_SDK_SetVoiceComClientVolume(theLive, 50), 2000));
+            theDevice.DisableAudio(theLive);
+            Assert.True(SpinWait.SpinUntil(() => !BELROREX.NET_SDK_SetVoiceComClientVolume(theLive, 50), 2000));
+
+            theDevice.SetFisheye(true, 1, theLive + 1000);
+            Assert.Equal((uint)BELROREX.NET_SDK_PARAMETER_ERROR, BELROREX.NET_SDK_GetLastError());
+            theDevice.SetFisheye(true, 1, theLive);
+            Assert.Equal((uint)BELROREX.NET_SDK_SUCCESS, BELROREX.NET_SDK_GetLastError());
+
+            uint thePosition = 0;
+            int thePlayback = theDevice.Playback(IntPtr.Zero, 0, DateTime.Today, DateTime.Today.AddHours(1), false);
+            theDevice.EnableAudioRec(thePlayback);
+            Assert.True(SpinWait.SpinUntil(() => BELROREX.NET_SDK_PlayBackControl(thePlayback, BELROREX.NET_SDK_PLAYCTRL_TYPE.NET_SDK_PLAYCTRL_AUDIOVOLUME, 5000, ref thePosition), 2000));
+            theDevice.DisableAudioRec(thePlayback);
+            Assert.True(SpinWait.SpinUntil(() => !BELROREX.NET_SDK_PlayBackControl(thePlayback, BELROREX.NET_SDK_PLAYCTRL_TYPE.NET_SDK_PLAYCTRL_AUDIOVOLUME, 5000, ref thePosition), 2000));
         }
 
         [Fact]

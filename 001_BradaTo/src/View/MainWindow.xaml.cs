@@ -166,6 +166,7 @@ namespace BradaTo.View
             }
 
             this.thePlayId = NOT_PLAYING;
+            this.CheckBoxSound.IsChecked = this.CheckBoxSoundRec.IsChecked = this.CheckBoxFisheye.IsChecked = false;
             this.theTrackTimer.Stop();
             this.theViewModel.IsRecPlaying = false;
         }
@@ -183,6 +184,46 @@ namespace BradaTo.View
         private void ButtonStop_Click(object sender, RoutedEventArgs e)
         {
             this.StopVideo();
+        }
+
+        /// <summary>
+        /// Turns the sound of the live play or of the playback shown on or off; before anything
+        /// plays it does nothing.
+        /// </summary>
+        private void CheckBoxSound_Click(object sender, RoutedEventArgs e)
+        {
+            DeviceViewModel theDevice = this.theViewModel.ConnectedDevice;
+            bool theIsOn = ((CheckBox)sender).IsChecked == true;
+            if (theDevice == null || this.thePlayId == NOT_PLAYING)
+            {
+                return;
+            }
+
+            if (this.theIsPlayback && theIsOn)
+            {
+                theDevice.EnableAudioRec(this.thePlayId);
+            }
+            else if (this.theIsPlayback)
+            {
+                theDevice.DisableAudioRec(this.thePlayId);
+            }
+            else if (theIsOn)
+            {
+                theDevice.EnableAudio(this.thePlayId);
+            }
+            else
+            {
+                theDevice.DisableAudio(this.thePlayId);
+            }
+        }
+
+        /// <summary> Turns the fisheye correction of the live play on or off. </summary>
+        private void CheckBoxFisheye_Click(object sender, RoutedEventArgs e)
+        {
+            if (this.theViewModel.ConnectedDevice != null && this.thePlayId != NOT_PLAYING && !this.theIsPlayback)
+            {
+                this.theViewModel.ConnectedDevice.SetFisheye(this.CheckBoxFisheye.IsChecked == true, this.Channel, this.thePlayId);
+            }
         }
 
         /// <summary> Starts the PTZ move named by the button's tag; releasing the button stops it. </summary>

@@ -147,11 +147,27 @@ namespace BradaTo.ViewModel
             }
         }
 
-        /// <summary> The device whose video is shown. </summary>
+        /// <summary>
+        /// The device whose video is shown. The device it replaces is disconnected, and a
+        /// favourites device is connected here.
+        /// </summary>
         public DeviceViewModel ConnectedDevice
         {
             get { return this.theConnectedDevice; }
-            set { this.Set(ref this.theConnectedDevice, value); }
+            set
+            {
+                if (!ReferenceEquals(value, this.theConnectedDevice))
+                {
+                    this.theConnectedDevice?.Disconnect();
+                    if (value != null && value.IsFavouriteDevice)
+                    {
+                        value.ConnectToFavourite();
+                        value.Connect(null);
+                    }
+                }
+
+                this.Set(ref this.theConnectedDevice, value);
+            }
         }
 
         /// <summary> The connection type chosen in the add window, or -1 to take it from the address. </summary>
@@ -394,7 +410,8 @@ namespace BradaTo.ViewModel
         }
 
         /// <summary>
-        /// Probes NewDevice; one that answers joins the list ("NewDeviceAdded"), else "NewDeviceFailed".
+        /// Probes NewDevice; one that answers joins the list ("NewDeviceAdded"), else the probe, with
+        /// its status, becomes NewDevice ("NewDeviceFailed").
         /// </summary>
         private void AddNewDevice()
         {
@@ -409,6 +426,7 @@ namespace BradaTo.ViewModel
             }
             else
             {
+                this.NewDevice = theProbe;
                 this.OnPropertyChanged("NewDeviceFailed");
             }
         }
@@ -476,7 +494,6 @@ namespace BradaTo.ViewModel
             DeviceViewModel theDevice = this.ModifiedDevice;
             if (ReferenceEquals(theDevice, this.ConnectedDevice))
             {
-                theDevice.Disconnect();
                 this.ConnectedDevice = null;
             }
 
@@ -500,7 +517,7 @@ namespace BradaTo.ViewModel
         /// </summary>
         public bool ConnectDevice(DeviceViewModel aDevice)
         {
-            this.ConnectedDevice?.Disconnect();
+            this.ConnectedDevice = null;
             aDevice.Connect(aDevice.IpAddress);
             this.ConnectedDevice = aDevice;
             return aDevice.IsEzvizDevice && aDevice.IsEncrypt && string.IsNullOrEmpty(aDevice.SecretKey);
@@ -526,11 +543,7 @@ namespace BradaTo.ViewModel
         /// <summary> Connects to the favourite channels as one device. </summary>
         public void ConnectToFavourites()
         {
-            this.ConnectedDevice?.Disconnect();
-            DeviceViewModel theFavourites = new DeviceViewModel(this.theFavouriteDevices);
-            theFavourites.ConnectToFavourite();
-            theFavourites.Connect(null);
-            this.ConnectedDevice = theFavourites;
+            this.ConnectedDevice = new DeviceViewModel(this.theFavouriteDevices);
         }
 
         private void PurgeFavourites()

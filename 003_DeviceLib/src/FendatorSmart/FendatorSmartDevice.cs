@@ -543,9 +543,14 @@ namespace DeviceLib.FendatorSmart
             return -1;
         }
 
-        /// <summary> Turns on the sound of a live play. </summary>
+        /// <summary> Turns on the sound of a live play, or of a playback through its control. </summary>
         public override bool EnableAudio(int aPlayHandle)
         {
+            if (!this.theLiveHandles.ContainsValue(aPlayHandle))
+            {
+                return PlaybackControl(aPlayHandle, BELROREX.NET_SDK_PLAYCTRL_TYPE.NET_SDK_PLAYCTRL_STARTAUDIO) == 0;
+            }
+
             bool retval = BELROREX.NET_SDK_OpenSound(aPlayHandle);
             this.theSoundHandle = retval ? aPlayHandle : this.theSoundHandle;
             return retval;
@@ -553,6 +558,11 @@ namespace DeviceLib.FendatorSmart
 
         public override bool DisableAudio(int aPlayHandle)
         {
+            if (!this.theLiveHandles.ContainsValue(aPlayHandle))
+            {
+                return PlaybackControl(aPlayHandle, BELROREX.NET_SDK_PLAYCTRL_TYPE.NET_SDK_PLAYCTRL_STOPAUDIO) == 0;
+            }
+
             return BELROREX.NET_SDK_CloseSound();
         }
 
