@@ -67,6 +67,17 @@ namespace Tests
             Assert.NotEqual(-1, theAccount.LoginId);
             Assert.Equal(DeviceVendor.EZVIZ, theAccount.DevVendor);
             Assert.Equal(Device.DeviceStatus.DEVICE_TOKEN_INVALID, DeviceManager.Login("refused").Status);
+
+            // Without a token the SDK logs in; here it cannot keep its token in the account file.
+            Environment.SetEnvironmentVariable("EZVIZ_ACCOUNT_FILE", Path.Combine(theFolder, "missing", "account.tsv"));
+            try
+            {
+                Assert.Equal(-1, DeviceManager.Login(null).LoginId);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("EZVIZ_ACCOUNT_FILE", thePlatform.AccountFile);
+            }
         }
 
         [Fact]
@@ -121,6 +132,11 @@ namespace Tests
             Assert.Equal(Device.DeviceStatus.EVERYTHING_OK, theHall.Status);
             Assert.True(theHall.IsOnline);
             Assert.Equal(new[] { 1, 2 }, theHall.ChannelNameList.Select(x => x.Item1));
+
+            // A camera name with '@' before its first space, or no number before '@', is channel 1.
+            File.AppendAllText(thePlatform.AccountFile, "camera\tSN500\tdev500\tPorch\tPORCH1\t1\t1\t0\t0\tcam500-1\tPorch@Front 2\n" +
+                "camera\tSN500\tdev500\tPorch\tPORCH1\t1\t1\t0\t0\tcam500-2\tFront door@Porch\n");
+            Assert.Equal(new[] { 1, 1 }, this.CloudDevice("SN500").ChannelNameList.Select(x => x.Item1));
 
             Device theShed = this.CloudDevice("SN400");
             Assert.Equal(Device.DeviceStatus.DEVICE_OFFLINE, theShed.Status);

@@ -7,6 +7,7 @@ using System.Text;
 using System.Threading;
 using BradaTo.Controls;
 using BradaTo.Helpers;
+using BradaTo.Utils;
 using BradaTo.ViewModel;
 using GALRIZO;
 using Xunit;
@@ -182,6 +183,16 @@ namespace Tests
             string theFile = Encoding.UTF8.GetString(File.ReadAllBytes(Path.Combine(theDataFolder, "devices.dat")));
             Assert.DoesNotContain("Hall", theFile);
             Assert.DoesNotContain(RecorderTests.PASSWORD, theFile);
+
+            // The cipher: a missing input leaves the data file as it was, a wrong key is told, and a
+            // 32-byte key works.
+            string theDataFile = Path.Combine(theDataFolder, "devices.dat"), thePlain = Path.Combine(theFolder, "plain"), theCopy = Path.Combine(theFolder, "copy");
+            Assert.ThrowsAny<Exception>(() => FileEncrypter.EncryptFile(Path.Combine(theFolder, "missing"), theDataFile, "BradaToDeviceKey"));
+            Assert.Equal("Hall", new BradaToViewModel(theDataFolder).theDevices.Single().FriendlyName);
+            Assert.ThrowsAny<Exception>(() => FileEncrypter.DecryptFile(theDataFile, thePlain, "AnotherDeviceKey"));
+            FileEncrypter.EncryptFile(theDataFile, thePlain, "A device key of thirty-two bytes");
+            FileEncrypter.DecryptFile(thePlain, theCopy, "A device key of thirty-two bytes");
+            Assert.Equal(File.ReadAllBytes(theDataFile), File.ReadAllBytes(theCopy));
         }
 
         [Fact]
@@ -196,6 +207,7 @@ namespace Tests
             theViewModel.ImportFromFile(new[] { theFile, Path.Combine(theFolder, "missing.xml") });
             Assert.Equal(new[] { "Hall", "Gate" }, theViewModel.theDevices.Select(x => x.FriendlyName));
             Assert.Equal(4, theViewModel.theDevices[1].NumChannels);
+            Assert.Equal(new[] { (int)ConnectionTypes.ADDRESS_IP, (int)ConnectionTypes.ADDRESS_DNS }, theViewModel.theDevices.Select(x => x.ConnectionType));
         }
 
         [Fact]

@@ -434,9 +434,9 @@ namespace HKNetSDKCS
         /// <summary>
         /// 获取错误描述信息
         /// </summary>
-        /// <returns></returns>
+        /// <returns>The SDK's own text, read with Marshal.PtrToStringAnsi and not freed by the caller.</returns>
         [DllImport(ROUTE_ONS)]
-        public static extern string OpenSDK_GetLastErrorDesc();
+        public static extern IntPtr OpenSDK_GetLastErrorDesc();
 
         /// <summary>
         /// This call takes only a token string and returns an int status code, like the other

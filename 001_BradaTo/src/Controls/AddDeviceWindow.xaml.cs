@@ -96,15 +96,15 @@ namespace BradaTo.Controls
         }
 
         /// <summary>
-        /// Runs on a thread-pool thread. The timer is disposed and cleared first so a later Escape
-        /// press does not dispose it again.
+        /// Runs on a thread-pool thread. The timer is taken from the field in one step and disposed,
+        /// so a key press at the same moment does not dispose it again.
         /// </summary>
         private void CloseWindowAsync(object aState)
         {
-            if (theCloseWindowAsyncTimer != null)
+            System.Threading.Timer theTimer = System.Threading.Interlocked.Exchange(ref theCloseWindowAsyncTimer, null);
+            if (theTimer != null)
             {
-                theCloseWindowAsyncTimer.Dispose();
-                theCloseWindowAsyncTimer = null;
+                theTimer.Dispose();
             }
 
             this.Dispatcher.Invoke(() =>
@@ -119,10 +119,10 @@ namespace BradaTo.Controls
         /// </summary>
         private void HandleEsc(object sender, KeyEventArgs e)
         {
-            if (theCloseWindowAsyncTimer != null)
+            System.Threading.Timer theTimer = System.Threading.Interlocked.Exchange(ref theCloseWindowAsyncTimer, null);
+            if (theTimer != null)
             {
-                theCloseWindowAsyncTimer.Dispose();
-                theCloseWindowAsyncTimer = null;
+                theTimer.Dispose();
             }
 
             if (e.Key == Key.Escape)
@@ -266,6 +266,8 @@ namespace BradaTo.Controls
 
         private void AddDevice_Closed(object sender, EventArgs e)
         {
+            (DataContext as BradaToViewModel).PropertyChanged -= ViewModelPropertyChanged;
+
             // Whether the window was editing or adding is decided by
             // CancelEditDeviceCommand.CanExecute. The add cancel command is executed without
             // checking CanExecute.

@@ -40,7 +40,7 @@ namespace BradaTo.Controls
             ListChannels.ItemsSource = theChannelList;
 
             // When not playing, the span is the ten minutes after RecordingDateTime, e.g. 14:55
-            // gives 14:55 to 15:05. Both date pickers get the recording's own date.
+            // gives 14:55 to 15:05. The end date picker gets the end's own date.
             if (!((BradaToViewModel)DataContext).IsRecPlaying)
             {
                 ((BradaToViewModel)DataContext).StartHour                 = ((BradaToViewModel)DataContext).RecordingDateTime.Hour;
@@ -48,7 +48,7 @@ namespace BradaTo.Controls
                 ((BradaToViewModel)DataContext).EndHour                   = (((BradaToViewModel)DataContext).RecordingDateTime + new TimeSpan(0, 10, 0)).Hour;
                 ((BradaToViewModel)DataContext).EndMinute                 = (((BradaToViewModel)DataContext).RecordingDateTime + new TimeSpan(0, 10, 0)).Minute;
                 ((BradaToViewModel)DataContext).StartDownloadDateTime     = ((BradaToViewModel)DataContext).RecordingDateTime;
-                ((BradaToViewModel)DataContext).EndDownloadDateTime       = ((BradaToViewModel)DataContext).RecordingDateTime;
+                ((BradaToViewModel)DataContext).EndDownloadDateTime       = ((BradaToViewModel)DataContext).RecordingDateTime + new TimeSpan(0, 10, 0);
             }
             else
             {

@@ -18,10 +18,9 @@ namespace BradaTo.Converters
 
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            string s = value as string;
+            // A value that is no string is cased as its text.
+            string s = value?.ToString();
 
-            // The test is on value, not s, so a non-string value reaches the switch with s null
-            // and throws.
             if(value != null)
             {
                 switch (Case)

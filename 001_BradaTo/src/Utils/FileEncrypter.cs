@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -16,15 +17,16 @@ namespace BradaTo.Utils
                 {
                     byte[] Key = UTF8Encoding.UTF8.GetBytes(aKey);
 
-                    byte[] IV = UTF8Encoding.UTF8.GetBytes(aKey);
+                    byte[] IV = Key.Take(RMCrypto.BlockSize / 8).ToArray();
 
-                    using (FileStream inFs = new FileStream(anOutputFile, FileMode.Create))
+                    // The input and the cipher come first, so a failure leaves the output as it was.
+                    using (FileStream rijndaelFileStream = new FileStream(anInputFile, FileMode.Open))
                     {
                         using (ICryptoTransform encryptorTransform = RMCrypto.CreateEncryptor(Key, IV))
                         {
-                            using (CryptoStream cs = new CryptoStream(inFs, encryptorTransform, CryptoStreamMode.Write))
+                            using (FileStream inFs = new FileStream(anOutputFile, FileMode.Create))
                             {
-                                using (FileStream rijndaelFileStream = new FileStream(anInputFile, FileMode.Open))
+                                using (CryptoStream cs = new CryptoStream(inFs, encryptorTransform, CryptoStreamMode.Write))
                                 {
                                     int readByte = rijndaelFileStream.ReadByte();
                                     while (readByte != -1)
@@ -41,6 +43,7 @@ namespace BradaTo.Utils
             catch (Exception e)
             {
                 Console.WriteLine(e.StackTrace);
+                throw;
             }
         }
 
@@ -51,7 +54,7 @@ namespace BradaTo.Utils
                 using (RijndaelManaged RMCrypto = new RijndaelManaged())
                 {
                     byte[] Key = UTF8Encoding.UTF8.GetBytes(aKey);
-                    byte[] IV = UTF8Encoding.UTF8.GetBytes(aKey);
+                    byte[] IV = Key.Take(RMCrypto.BlockSize / 8).ToArray();
 
                     using (FileStream originalFileStream = new FileStream(anInputFile, FileMode.Open))
                     using (FileStream newFileStream = new FileStream(anOutputFile, FileMode.Create))
@@ -74,6 +77,7 @@ namespace BradaTo.Utils
             catch (Exception e)
             {
                 Console.WriteLine(e.StackTrace);
+                throw;
             }
         }
     }

@@ -25,6 +25,7 @@ namespace BradaTo.Utils
                     foreach (Microsoft.Win32.RegistryKey key in rk.GetSubKeyNames().Select(rk.OpenSubKey))
                     {
                         result = key.GetValue("DisplayName") as string;
+                        key.Dispose();
                         if (result != null && result.Contains("Microsoft Visual C++ 2008 Redistributable"))
                         {
                             return true;
@@ -42,6 +43,7 @@ namespace BradaTo.Utils
                     foreach (Microsoft.Win32.RegistryKey key in rk.GetSubKeyNames().Select(rk.OpenSubKey))
                     {
                         result = key.GetValue("DisplayName") as string;
+                        key.Dispose();
                         if (result != null && result.Contains("Microsoft Visual C++ 2008 Redistributable"))
                         {
                             return true;

@@ -260,8 +260,8 @@ namespace BradaTo.ViewModel
             MatchCollection ipAddressMatch = ValidIpAddressRegex.Matches(this.IpAddress);
 
             // Both patterns are anchored and need at least one character, so an empty or
-            // whitespace-padded address matches neither.
-            return hostNameMatch.Count > 0 || ipAddressMatch.Count > 0;
+            // whitespace-padded address matches neither; a host name is no IP address.
+            return hostNameMatch.Count == 0 && ipAddressMatch.Count > 0;
         }
 
         public DeviceStatus Status
@@ -1279,13 +1279,17 @@ namespace BradaTo.ViewModel
                 {
                     try
                     {
-                        // If creation throws, theDevice keeps its previous value and the steps
-                        // below run against it.
+                        // If creation throws, the device shows offline and the steps below do not
+                        // run.
                         this.theDevice = DeviceManager.CreateDevice(this.theIpAddress, this.thePort, this.theUsername, this.thePassword, UNINITIALIZED);
                     }
                     catch (Exception ex)
                     {
                         System.Console.WriteLine(ex.StackTrace);
+                        this.Status = DeviceStatus.DEVICE_OFFLINE;
+                        this.IsOnline = false;
+                        this.ConnectingDevice = false;
+                        return;
                     }
                 }
                 else if (this.IsEzvizDevice)
@@ -1295,6 +1299,7 @@ namespace BradaTo.ViewModel
 
                 // Channel count, status, vendor and encryption are all read back from the device.
                 // When no channels are reported, status is forced to DEVICE_OFFLINE.
+                this.theDevice.ConnectionEvent -= this.connectionEventHandler;
                 this.theDevice.ConnectionEvent += this.connectionEventHandler;
                 this.NumChannels = this.theDevice.NumAnalogChannels + this.theDevice.NumIPChannels;
                 this.Status = (this.NumChannels > 0) ? DeviceStatus.Statuses[(int)this.theDevice.Status] : DeviceStatus.DEVICE_OFFLINE;

@@ -173,7 +173,7 @@ namespace DeviceLib.Ezviz
 					{
 						this.AllocSession();
 						HKNetSDKCS.OpenSDK_Mid_Login(ref this.theAccessToken, ref x);
-						this.LoginId = x > 0 ? ((IntPtr)this.theAccessToken).ToInt32() : 0;
+						this.LoginId = x > 0 ? ((IntPtr)this.theAccessToken).ToInt32() : -1;
 						this.Status = x > 0 ? Device.DeviceStatus.EVERYTHING_OK : Device.DeviceStatus.OPERATION_FAILED;
 
 						this.AccessTokenStr = Marshal.PtrToStringAnsi(this.theAccessToken, x);
@@ -374,9 +374,8 @@ namespace DeviceLib.Ezviz
 				List<string> strlist = new List<string>();
 				for (int k = 0; k < 10; k++)
 				{
-					// This buffer pointer is overwritten by the out parameter, so the SDK's
-					// pointer is what gets read.
-					IntPtr pDeviceInfo = System.Runtime.InteropServices.Marshal.AllocHGlobal(1000);
+					// The out parameter gives the SDK's pointer, which is what gets read.
+					IntPtr pDeviceInfo;
 					int resSize = 0;
 					HKNetSDKCS.OpenSDK_Data_GetDevList(this.AccessTokenStr, k, 250, out pDeviceInfo, out resSize);
 					strlist.Add(System.Runtime.InteropServices.Marshal.PtrToStringAnsi(pDeviceInfo));
@@ -412,11 +411,11 @@ namespace DeviceLib.Ezviz
 				string name = channel.cameraName;
 				// The channel number is the text between the first space and the first '@'. For
 				// "Camera 3@Hall", the substring " 3" converts to 3. A name lacking either
-				// character maps to 1.
+				// character, with '@' before the space, or with no number between them maps to 1.
 				int indx1 = name.IndexOf("@");
 				int indx0 = name.IndexOf(" ");
 				string tmp1 = null;
-				if (indx1 < 0 || indx0 < 0)
+				if (indx1 < 0 || indx0 < 0 || indx1 < indx0)
 				{
 					tmp1 = "1";
 				}
@@ -426,7 +425,8 @@ namespace DeviceLib.Ezviz
 					tmp1 = name.Substring(indx0, len);
 				}
 
-				this.ChannelNameList.Add(new Tuple<int, string>(Convert.ToInt32(tmp1), channel.cameraName));
+				int channelNumber;
+				this.ChannelNameList.Add(new Tuple<int, string>(int.TryParse(tmp1, out channelNumber) ? channelNumber : 1, channel.cameraName));
 			}
 		}
 
@@ -663,7 +663,7 @@ namespace DeviceLib.Ezviz
 					{
 						if (this.SessionIdStrChannels.Count > 0 && this.SessionIdStrChannels.Count > aChannel)
 						{
-							id = HKNetSDKCS.OpenSDK_StartRealPlay(this.SessionIdStrChannels[aChannel], aHWnd, this.GetChannelId(aChannel), this.AccessTokenStr, anIsHD ? HKNetSDKCS.VideoLevel.VideoClear : HKNetSDKCS.VideoLevel.VideoSmooth, this.StreamKey, APP_KEY, 0);
+							id = HKNetSDKCS.OpenSDK_StartRealPlay(this.SessionIdStr, aHWnd, this.GetChannelId(aChannel), this.AccessTokenStr, anIsHD ? HKNetSDKCS.VideoLevel.VideoClear : HKNetSDKCS.VideoLevel.VideoSmooth, this.StreamKey, APP_KEY, 0);
 						}
 						else
 						{
@@ -719,8 +719,8 @@ namespace DeviceLib.Ezviz
 			bool retval = false;
 			try
 			{
-				// The result reflects the last session stopped. Per-channel sessions are forgotten
-				// afterward, so the next Play falls back to the device session.
+				// The result reflects the last session stopped. Per-channel sessions are freed and
+				// forgotten afterward, so the next Play falls back to the device session.
 				retval = HKNetSDKCS.OpenSDK_StopRealPlay(this.SessionIdStr, 0) != -1;
 				int retCode = HKNetSDKCS.OpenSDK_GetLastErrorCode();
 
@@ -728,6 +728,7 @@ namespace DeviceLib.Ezviz
 				{
 					retval = HKNetSDKCS.OpenSDK_StopRealPlay(channelSessionIdStr, 0) != -1;
 					retCode = HKNetSDKCS.OpenSDK_GetLastErrorCode();
+					HKNetSDKCS.OpenSDK_FreeSession(channelSessionIdStr);
 				}
 
 				// release sessions
@@ -973,7 +974,9 @@ namespace DeviceLib.Ezviz
 				string startTimeStr = aStartTime.ToString(dateTimeFormat);
 				string stopTimeStr = anEndTime.ToString(dateTimeFormat);
 				// 0 means the search started. Results arrive asynchronously through
-				// MessageHandlerCallback, not from this call.
+				// MessageHandlerCallback, not from this call; late results of an earlier search are
+				// dropped first.
+				theRecordingList = new List<EzvizRecordingInfo>();
 				retval = HKNetSDKCS.OpenSDK_StartSearch(this.AccessTokenStr, this.GetChannelId(aChannel), this.SessionIdStr, startTimeStr, stopTimeStr, 0);
 				if (retval == 0)
 				{
@@ -1178,9 +1181,9 @@ namespace DeviceLib.Ezviz
 		{
 			var retCode = false;
 
-			IntPtr pDeviceInfo = Marshal.AllocHGlobal(5000);
+			IntPtr pDeviceInfo;
 			int resSize = 0;
-			// This buffer pointer is overwritten by the out parameter.
+			// The out parameter gives the SDK's pointer.
 			int nRet = HKNetSDKCS.OpenSDK_Data_GetDevList(this.AccessTokenStr, 0, 1000, out pDeviceInfo, out resSize);
 			string deviceInfoString = Marshal.PtrToStringAnsi(pDeviceInfo);
 			if (nRet == 0)

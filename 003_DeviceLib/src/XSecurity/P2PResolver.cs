@@ -158,6 +158,12 @@ namespace DeviceLib.XSecurity
                             Thread.Sleep(2000);
                         }
                     }
+
+                    // A port whose channel never became active is not kept mapped.
+                    if (result == 0)
+                    {
+                        DahuaP2PProxyClient.DelPort(proxyClient, localPort);
+                    }
                 }
             }
 
@@ -222,11 +228,11 @@ namespace DeviceLib.XSecurity
                     String response = rd.ReadToEnd();
                     if (response.IndexOf(JSON_PORT_PROPERTY_STRING) != -1)
                     {
-                        // Reads the digits from after the marker up to the next comma; for example
-                        // ...&quot;port&quot;:37777,... yields 37777. With no comma after the
-                        // marker the length goes negative and Substring throws.
+                        // Reads the digits from after the marker up to the next comma, or the closing
+                        // brace of a last property; for example ...&quot;port&quot;:37777,...
+                        // yields 37777.
                         Int32 jsonIndexPosition = response.IndexOf(JSON_PORT_PROPERTY_STRING) + JSON_PORT_PROPERTY_STRING.Length;
-                        Int32 jsonIndexLen      = response.IndexOf(',', jsonIndexPosition) - jsonIndexPosition;
+                        Int32 jsonIndexLen      = response.IndexOfAny(new[] { ',', '}' }, jsonIndexPosition) - jsonIndexPosition;
                         result                  = Int32.Parse(response.Substring(jsonIndexPosition, jsonIndexLen));
                     }
                 }
