@@ -1,6 +1,6 @@
 /*
  * opennetstream.c - stand-in for ezviz\OpenNetStream.dll (the EZVIZ OpenNetStream SDK), so that
- * HKNetSDKCS (HKNetSDKCS/src/HKNetSDKCS.cs) and EzvizDevice (003_DeviceLib) run under Mono
+ * HKNetSDKCS (HKNetSDKCS/src/HKNetSDKCS.cs) and EzvizDevice (DeviceLib) run under Mono
  * on Linux.  Only the functions EzvizDevice calls are exported.  No video, no network.
  *
  * Build:  gcc -shared -fPIC -O2 -Wall -o libOpenNetStream.so stubs/opennetstream.c -lpthread
