@@ -1,6 +1,6 @@
 /*
  * Stand-in for the recorder SDK fendatorSmart\DVR_NET_SDK.dll: the entry points of
- * GALRIZO.BELROREX (004_GALRIZO/src/BELROREX.cs) that the driver calls, implemented in-process
+ * GALRIZO.BELROREX (GALRIZO/src/BELROREX.cs) that the driver calls, implemented in-process
  * so that the C# code runs under Mono on Linux. The library acts as ONE recorder; no network
  * is used. GALRIZO.dll.config maps the DLL name to libDVR_NET_SDK.so.
  *
