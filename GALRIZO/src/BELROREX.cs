@@ -11,8 +11,8 @@ namespace GALRIZO
         /// be found in this subfolder at run time. Changing the string moves every entry point at
         /// once.
         /// </summary>
-        private const string ROUTE_CALDEREX = "fendatorSmart\\DVR_NET_SDK.dll";
-        private const string ROUTE_CALDEREX_VIDEO_DISPLAY = "fendatorSmart\\VideoDisplaySDK.dll";
+        private const string ROUTE_DVR_NET_SDK = "fendatorSmart\\DVR_NET_SDK.dll";
+        private const string ROUTE_VIDEO_DISPLAY_SDK = "fendatorSmart\\VideoDisplaySDK.dll";
         #region 宏定义
 
         //////////////////////////////////////////////////////////////////////////
@@ -217,186 +217,186 @@ namespace GALRIZO
         #region 接口函数
 
         // 初始化与清理
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_Init", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_Init", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern bool NET_SDK_Init();
 
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_Cleanup", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_Cleanup", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern bool NET_SDK_Cleanup();
 
         // 登录与注销
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_Login", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_Login", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern int NET_SDK_Login(string sDVRIP, int wDVRPort, string sUserName, string sPassword, ref NET_SDK_DEVICEINFO lpDeviceInfo);
 
         /// <summary>
         /// eConnectType selects the connection path. sDevSN is passed as a second device identifier
         /// alongside the address.
         /// </summary>
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_LoginEx", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_LoginEx", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern int NET_SDK_LoginEx(string sDVRIP, int wDVRPort, string sUserName, string sPassword, ref NET_SDK_DEVICEINFO lpDeviceInfo, NET_SDK_CONNECT_TYPE eConnectType, string sDevSN);
 
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_SetNat2Addr", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_SetNat2Addr", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern bool NET_SDK_SetNat2Addr(string sDVRIP, int wDVRPort);
 
         /// <summary>
         /// lUserID is the value returned by NET_SDK_Login or NET_SDK_LoginEx.
         /// </summary>
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_Logout", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_Logout", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern bool NET_SDK_Logout(int lUserID);
 
         // 设备时间
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_GetDeviceTime", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_GetDeviceTime", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern bool NET_SDK_GetDeviceTime(int lUserID, ref DD_TIME pTime);
 
         // 错误码
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_GetLastError", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_GetLastError", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern uint NET_SDK_GetLastError();
 
         // 回放控制
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_PlayBackControl", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_PlayBackControl", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern bool NET_SDK_PlayBackControl(int lPlayHandle, NET_SDK_PLAYCTRL_TYPE dwControlCode, uint dwInValue, ref uint lpOutValue);
 
         // 下载
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_StopGetFile", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_StopGetFile", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern bool NET_SDK_StopGetFile(int lFileHandle);
 
         /// <summary>
         /// The handle passed here is the int returned by NET_SDK_GetFileByTimeEx.
         /// </summary>
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_GetDownloadPos", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_GetDownloadPos", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern int NET_SDK_GetDownloadPos(int lFileHandle);
 
         // 报警通道
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_SetupAlarmChan", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_SetupAlarmChan", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern int NET_SDK_SetupAlarmChan(int lUserID);
 
         /// <summary>
         /// lAlarmHandle is the value returned by NET_SDK_SetupAlarmChan.
         /// </summary>
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_CloseAlarmChan", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_CloseAlarmChan", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern bool NET_SDK_CloseAlarmChan(int lAlarmHandle);
 
         // 录像文件搜索
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_FindFile", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_FindFile", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern IntPtr NET_SDK_FindFile(int lUserID, int lChannel, ref DD_TIME lpStartTime, ref DD_TIME lpStopTime);
 
         /// <summary>
         /// Each call fills lpFindData with one record. The handle comes from NET_SDK_FindFile and
         /// is released with NET_SDK_FindClose.
         /// </summary>
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_FindNextFile", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_FindNextFile", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern long NET_SDK_FindNextFile(IntPtr lFindHandle, ref NET_SDK_REC_FILE lpFindData);
 
         /// <summary>
         /// Call this once for each handle from NET_SDK_FindFile, after the loop over
         /// NET_SDK_FindNextFile ends.
         /// </summary>
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_FindClose", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_FindClose", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern bool NET_SDK_FindClose(IntPtr lFindHandle);
 
         // 实时预览
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_LivePlay", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_LivePlay", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern IntPtr NET_SDK_LivePlay(int lUserID, ref NET_SDK_CLIENTINFO lpClientInfo, LIVE_DATA_CALLBACK fLiveDataCallBack, IntPtr pUser);
 
         /// <summary>
         /// This takes the handle returned by NET_SDK_LivePlay.
         /// </summary>
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_StopLivePlay", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_StopLivePlay", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern bool NET_SDK_StopLivePlay(IntPtr lLiveHandle);
 
         /// <summary>
         /// This acts on a live handle from NET_SDK_LivePlay.
         /// </summary>
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_RefreshPlay", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_RefreshPlay", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern bool NET_SDK_RefreshPlay(IntPtr lLiveHandle);
 
         /// <summary>
         /// The live handle is declared as int here, while NET_SDK_LivePlay returns IntPtr.
         /// </summary>
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_SaveLiveData", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_SaveLiveData", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern bool NET_SDK_SaveLiveData(int lLiveHandle, string sFileName);
 
         /// <summary>
         /// This pairs with NET_SDK_SaveLiveData on the same handle.
         /// </summary>
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_StopSaveLiveData", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_StopSaveLiveData", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern bool NET_SDK_StopSaveLiveData(int lLiveHandle);
 
         // 磁盘信息
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_FindDisk", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_FindDisk", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern IntPtr NET_SDK_FindDisk(int lUserID);
 
         /// <summary>
         /// Each call fills pDiskInfo with one disk. The handle comes from NET_SDK_FindDisk.
         /// </summary>
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_GetNextDiskInfo", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_GetNextDiskInfo", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern bool NET_SDK_GetNextDiskInfo(IntPtr lDiskHandle, ref NET_SDK_DISK_INFO pDiskInfo);
 
         /// <summary>
         /// This releases the handle from NET_SDK_FindDisk once enumeration ends.
         /// </summary>
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_FindDiskClose", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_FindDiskClose", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern bool NET_SDK_FindDiskClose(IntPtr lDiskHandle);
 
         // 按时间下载录像
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_GetFileByTimeEx", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_GetFileByTimeEx", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern int NET_SDK_GetFileByTimeEx(int lUserID, int lChannel, ref DD_TIME lpStartTime, ref DD_TIME lpStopTime, string sSavedFileName, bool bCustomFormat, bool bUseCallBack, BACKUP_DATA_CALLBACK fBackupDataCallBack, IntPtr pUser);
 
         // 日志
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_SetLogToFile", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_SetLogToFile", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern bool NET_SDK_SetLogToFile(bool bLogEnable, string strLogDir, bool bAutoDel, int logLevel);
 
         // 音频
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_CloseSound", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_CloseSound", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern bool NET_SDK_CloseSound();
 
         /// <summary>
         /// This opens audio for one live handle. NET_SDK_CloseSound takes no handle.
         /// </summary>
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_OpenSound", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_OpenSound", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern bool NET_SDK_OpenSound(int lLiveHandle);
 
         /// <summary>
         /// The volume is a ushort, so values range from 0 to 65535.
         /// </summary>
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_SetVoiceComClientVolume", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_SetVoiceComClientVolume", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern bool NET_SDK_SetVoiceComClientVolume(int lVoiceComHandle, ushort wVolume);
 
         // 抓图
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_CaptureJPEGFile_V2", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_CaptureJPEGFile_V2", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern bool NET_SDK_CaptureJPEGFile_V2(int lUserID, int lChannel, string sPicFileName);
 
         // 云台控制
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_PTZControl", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_PTZControl", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern bool NET_SDK_PTZControl(IntPtr lLiveHandle, int dwPTZCommand, int dwSpeed);
 
         /// <summary>
         /// This variant addresses the camera through a live handle.
         /// </summary>
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_PTZPreset", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_PTZPreset", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern bool NET_SDK_PTZPreset(IntPtr lLiveHandle, int dwPTZPresetCmd, int dwPresetIndex);
 
         /// <summary>
         /// This variant addresses the camera by login and channel, so it needs no live stream.
         /// </summary>
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_PTZPreset_Other", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_PTZPreset_Other", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern bool NET_SDK_PTZPreset_Other(int lUserID, int lChannel, int dwPTZPresetCmd, int dwPresetIndex);
 
         // 按时间回放
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_PlayBackByTime", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_PlayBackByTime", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern IntPtr NET_SDK_PlayBackByTime(int lUserID, int[] pChannels, int channelNum, ref DD_TIME lpStartTime, ref DD_TIME lpStopTime, ref IntPtr hWnd);
 
         /// <summary>
         /// This takes the handle from NET_SDK_PlayBackByTime.
         /// </summary>
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_StopPlayBack", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_StopPlayBack", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern bool NET_SDK_StopPlayBack(IntPtr lLiveHandle);
 
         // 透传配置
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_TransparentConfig", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_TransparentConfig", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern bool NET_SDK_TransparentConfig(int lUserID, string sendXML, string strUrl, IntPtr lpOutBuffer, uint dwOutBufferSize, ref uint lpBytesReturned);
 
         // 鱼眼校正
-        [DllImport(ROUTE_CALDEREX, EntryPoint = "NET_SDK_SetFishEyeAdjust", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        [DllImport(ROUTE_DVR_NET_SDK, EntryPoint = "NET_SDK_SetFishEyeAdjust", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern bool NET_SDK_SetFishEyeAdjust(IntPtr lPlayHandle, FISHEYE_MODE fishEyeMode);
 
         #endregion
