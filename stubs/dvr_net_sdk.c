@@ -1,6 +1,6 @@
 /*
  * Stand-in for the recorder SDK fendatorSmart\DVR_NET_SDK.dll: the entry points of
- * GALRIZO.BELROREX (GALRIZO/src/BELROREX.cs) that the driver calls, implemented in-process
+ * GALRIZO.DVR_NET_SDK (GALRIZO/src/DVR_NET_SDK.cs) that the driver calls, implemented in-process
  * so that the C# code runs under Mono on Linux. The library acts as ONE recorder; no network
  * is used. GALRIZO.dll.config maps the DLL name to libDVR_NET_SDK.so.
  *
@@ -37,7 +37,7 @@
 
 #define EXPORT __attribute__((visibility("default")))
 
-/* Error codes (same numbers as the constants in BELROREX.cs). */
+/* Error codes (same numbers as the constants in DVR_NET_SDK.cs). */
 enum {
     NET_SDK_SUCCESS = 0, NET_SDK_PASSWORD_ERROR = 1, NET_SDK_CHANNEL_ERROR = 4,
     NET_SDK_OVER_MAXLINK = 5, NET_SDK_NETWORK_FAIL_CONNECT = 8, NET_SDK_NETWORK_NOT_CONNECT = 9,

@@ -46,15 +46,15 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(BELROREX.NET_SDK_SUCCESS, Device.DeviceStatus.EVERYTHING_OK)]
-        [InlineData(BELROREX.NET_SDK_PASSWORD_ERROR, Device.DeviceStatus.WRONG_CREDENTIALS)]
-        [InlineData(BELROREX.NET_SDK_USER_ERROR_NO_USER, Device.DeviceStatus.WRONG_CREDENTIALS)]
-        [InlineData(BELROREX.NET_SDK_LOGIN_REFUSED, Device.DeviceStatus.ACCOUNT_BLOCKED)]
-        [InlineData(BELROREX.NET_SDK_OVER_MAXLINK, Device.DeviceStatus.MAX_USERS)]
-        [InlineData(BELROREX.NET_SDK_MAX_USERNUM, Device.DeviceStatus.MAX_USERS)]
-        [InlineData(BELROREX.NET_SDK_NETWORK_FAIL_CONNECT, Device.DeviceStatus.DEVICE_OFFLINE)]
-        [InlineData(BELROREX.NET_SDK_DEVICE_OFFLINE, Device.DeviceStatus.DEVICE_OFFLINE)]
-        [InlineData(BELROREX.NET_SDK_NOSUPPORT, Device.DeviceStatus.UNKNOWN_DEVICE)]
+        [InlineData(DVR_NET_SDK.NET_SDK_SUCCESS, Device.DeviceStatus.EVERYTHING_OK)]
+        [InlineData(DVR_NET_SDK.NET_SDK_PASSWORD_ERROR, Device.DeviceStatus.WRONG_CREDENTIALS)]
+        [InlineData(DVR_NET_SDK.NET_SDK_USER_ERROR_NO_USER, Device.DeviceStatus.WRONG_CREDENTIALS)]
+        [InlineData(DVR_NET_SDK.NET_SDK_LOGIN_REFUSED, Device.DeviceStatus.ACCOUNT_BLOCKED)]
+        [InlineData(DVR_NET_SDK.NET_SDK_OVER_MAXLINK, Device.DeviceStatus.MAX_USERS)]
+        [InlineData(DVR_NET_SDK.NET_SDK_MAX_USERNUM, Device.DeviceStatus.MAX_USERS)]
+        [InlineData(DVR_NET_SDK.NET_SDK_NETWORK_FAIL_CONNECT, Device.DeviceStatus.DEVICE_OFFLINE)]
+        [InlineData(DVR_NET_SDK.NET_SDK_DEVICE_OFFLINE, Device.DeviceStatus.DEVICE_OFFLINE)]
+        [InlineData(DVR_NET_SDK.NET_SDK_NOSUPPORT, Device.DeviceStatus.UNKNOWN_DEVICE)]
         public void LoginErrorsMapToStatus(int anError, Device.DeviceStatus aStatus)
         {
             Assert.Equal(aStatus, FendatorSmartDevice.StatusFromError((uint)anError));
@@ -81,13 +81,13 @@ namespace Tests
         {
             int thePlayId = DeviceManager.Play(theRecorder, 0, IntPtr.Zero, false, true);
             await DeviceManager.Up(theRecorder, 0, false, thePlayId, 1);
-            Assert.Equal((uint)BELROREX.NET_SDK_SUCCESS, BELROREX.NET_SDK_GetLastError());
+            Assert.Equal((uint)DVR_NET_SDK.NET_SDK_SUCCESS, DVR_NET_SDK.NET_SDK_GetLastError());
             await DeviceManager.Up(theRecorder, 0, true, thePlayId, 1);
-            Assert.Equal((uint)BELROREX.NET_SDK_SUCCESS, BELROREX.NET_SDK_GetLastError());
+            Assert.Equal((uint)DVR_NET_SDK.NET_SDK_SUCCESS, DVR_NET_SDK.NET_SDK_GetLastError());
 
             DeviceManager.Stop(theRecorder, thePlayId);
             await DeviceManager.Left(theRecorder, 0, false, thePlayId, 1);
-            Assert.Equal((uint)BELROREX.NET_SDK_PARAMETER_ERROR, BELROREX.NET_SDK_GetLastError());
+            Assert.Equal((uint)DVR_NET_SDK.NET_SDK_PARAMETER_ERROR, DVR_NET_SDK.NET_SDK_GetLastError());
         }
 
         [Fact]
@@ -95,10 +95,10 @@ namespace Tests
         {
             int thePlayId = DeviceManager.Play(theRecorder, 2, IntPtr.Zero, false, true);
             await DeviceManager.MoveToPresetPosition(theRecorder, 2, 7, thePlayId);
-            Assert.Equal((uint)BELROREX.NET_SDK_PARAMETER_ERROR, BELROREX.NET_SDK_GetLastError());
+            Assert.Equal((uint)DVR_NET_SDK.NET_SDK_PARAMETER_ERROR, DVR_NET_SDK.NET_SDK_GetLastError());
             theRecorder.SetPositionToPresetIndex(2, 7, thePlayId);
             await DeviceManager.MoveToPresetPosition(theRecorder, 2, 7, thePlayId);
-            Assert.Equal((uint)BELROREX.NET_SDK_SUCCESS, BELROREX.NET_SDK_GetLastError());
+            Assert.Equal((uint)DVR_NET_SDK.NET_SDK_SUCCESS, DVR_NET_SDK.NET_SDK_GetLastError());
         }
 
         [Fact]
@@ -157,15 +157,15 @@ namespace Tests
             int thePlayId = DeviceManager.Playback(theRecorder, 0, START, STOP, IntPtr.Zero, true, true);
             Assert.NotEqual(-1, thePlayId);
             await DeviceManager.PausePlayback(theRecorder, thePlayId, true);
-            Assert.Equal((uint)BELROREX.NET_SDK_SUCCESS, BELROREX.NET_SDK_GetLastError());
+            Assert.Equal((uint)DVR_NET_SDK.NET_SDK_SUCCESS, DVR_NET_SDK.NET_SDK_GetLastError());
             await DeviceManager.PausePlayback(theRecorder, thePlayId, true);
-            Assert.Equal((uint)BELROREX.NET_SDK_ORDER_ERROR, BELROREX.NET_SDK_GetLastError());
+            Assert.Equal((uint)DVR_NET_SDK.NET_SDK_ORDER_ERROR, DVR_NET_SDK.NET_SDK_GetLastError());
             await DeviceManager.PausePlayback(theRecorder, thePlayId, false);
-            Assert.Equal((uint)BELROREX.NET_SDK_SUCCESS, BELROREX.NET_SDK_GetLastError());
+            Assert.Equal((uint)DVR_NET_SDK.NET_SDK_SUCCESS, DVR_NET_SDK.NET_SDK_GetLastError());
             await DeviceManager.StopPlayback(theRecorder, thePlayId);
-            Assert.Equal((uint)BELROREX.NET_SDK_SUCCESS, BELROREX.NET_SDK_GetLastError());
+            Assert.Equal((uint)DVR_NET_SDK.NET_SDK_SUCCESS, DVR_NET_SDK.NET_SDK_GetLastError());
             await DeviceManager.StopPlayback(theRecorder, thePlayId);
-            Assert.Equal((uint)BELROREX.NET_SDK_PARAMETER_ERROR, BELROREX.NET_SDK_GetLastError());
+            Assert.Equal((uint)DVR_NET_SDK.NET_SDK_PARAMETER_ERROR, DVR_NET_SDK.NET_SDK_GetLastError());
         }
 
         [Fact]

@@ -249,21 +249,21 @@ namespace Tests
             DeviceViewModel theDevice = theViewModel.ConnectedDevice;
             int theLive = theDevice.Play(IntPtr.Zero, 1, false, true);
             theDevice.EnableAudio(theLive);
-            Assert.True(SpinWait.SpinUntil(() => BELROREX.NET_SDK_SetVoiceComClientVolume(theLive, 50), 2000));
+            Assert.True(SpinWait.SpinUntil(() => DVR_NET_SDK.NET_SDK_SetVoiceComClientVolume(theLive, 50), 2000));
             theDevice.DisableAudio(theLive);
-            Assert.True(SpinWait.SpinUntil(() => !BELROREX.NET_SDK_SetVoiceComClientVolume(theLive, 50), 2000));
+            Assert.True(SpinWait.SpinUntil(() => !DVR_NET_SDK.NET_SDK_SetVoiceComClientVolume(theLive, 50), 2000));
 
             theDevice.SetFisheye(true, 1, theLive + 1000);
-            Assert.Equal((uint)BELROREX.NET_SDK_PARAMETER_ERROR, BELROREX.NET_SDK_GetLastError());
+            Assert.Equal((uint)DVR_NET_SDK.NET_SDK_PARAMETER_ERROR, DVR_NET_SDK.NET_SDK_GetLastError());
             theDevice.SetFisheye(true, 1, theLive);
-            Assert.Equal((uint)BELROREX.NET_SDK_SUCCESS, BELROREX.NET_SDK_GetLastError());
+            Assert.Equal((uint)DVR_NET_SDK.NET_SDK_SUCCESS, DVR_NET_SDK.NET_SDK_GetLastError());
 
             uint thePosition = 0;
             int thePlayback = theDevice.Playback(IntPtr.Zero, 0, DateTime.Today, DateTime.Today.AddHours(1), false);
             theDevice.EnableAudioRec(thePlayback);
-            Assert.True(SpinWait.SpinUntil(() => BELROREX.NET_SDK_PlayBackControl(thePlayback, BELROREX.NET_SDK_PLAYCTRL_TYPE.NET_SDK_PLAYCTRL_AUDIOVOLUME, 5000, ref thePosition), 2000));
+            Assert.True(SpinWait.SpinUntil(() => DVR_NET_SDK.NET_SDK_PlayBackControl(thePlayback, DVR_NET_SDK.NET_SDK_PLAYCTRL_TYPE.NET_SDK_PLAYCTRL_AUDIOVOLUME, 5000, ref thePosition), 2000));
             theDevice.DisableAudioRec(thePlayback);
-            Assert.True(SpinWait.SpinUntil(() => !BELROREX.NET_SDK_PlayBackControl(thePlayback, BELROREX.NET_SDK_PLAYCTRL_TYPE.NET_SDK_PLAYCTRL_AUDIOVOLUME, 5000, ref thePosition), 2000));
+            Assert.True(SpinWait.SpinUntil(() => !DVR_NET_SDK.NET_SDK_PlayBackControl(thePlayback, DVR_NET_SDK.NET_SDK_PLAYCTRL_TYPE.NET_SDK_PLAYCTRL_AUDIOVOLUME, 5000, ref thePosition), 2000));
         }
 
         [Fact]

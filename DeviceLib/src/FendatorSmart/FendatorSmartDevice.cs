@@ -7,7 +7,7 @@ namespace DeviceLib.FendatorSmart
     using GALRIZO;
 
     /// <summary>
-    /// Represents an IP recorder driven through the recorder SDK (GALRIZO.BELROREX).
+    /// Represents an IP recorder driven through the recorder SDK (GALRIZO.DVR_NET_SDK).
     /// </summary>
     public class FendatorSmartDevice : Device
     {
@@ -15,7 +15,7 @@ namespace DeviceLib.FendatorSmart
         public static readonly int DEFAULT_PORT = 9008;
 
         /// <summary> What the SDK gives for a search result that holds a record. </summary>
-        private const long FILE_FOUND = BELROREX.NET_SDK_FILE_SUCCESS;
+        private const long FILE_FOUND = DVR_NET_SDK.NET_SDK_FILE_SUCCESS;
 
         /// <summary> The SDK's PTZ commands. </summary>
         private const int PTZ_STOP = 0, PTZ_UP = 1, PTZ_DOWN = 2, PTZ_LEFT = 3, PTZ_RIGHT = 4, PTZ_ZOOM_IN = 5, PTZ_ZOOM_OUT = 6, PTZ_FOCUS_NEAR = 7, PTZ_FOCUS_FAR = 8;
@@ -43,7 +43,7 @@ namespace DeviceLib.FendatorSmart
         /// <summary> The SDK is initialized once, before the first recorder. </summary>
         static FendatorSmartDevice()
         {
-            BELROREX.NET_SDK_Init();
+            DVR_NET_SDK.NET_SDK_Init();
         }
 
         /// <summary>
@@ -64,25 +64,25 @@ namespace DeviceLib.FendatorSmart
         {
             switch (anError)
             {
-                case BELROREX.NET_SDK_SUCCESS:
+                case DVR_NET_SDK.NET_SDK_SUCCESS:
                     return DeviceStatus.EVERYTHING_OK;
-                case BELROREX.NET_SDK_PASSWORD_ERROR:
-                case BELROREX.NET_SDK_USERNOTEXIST:
-                case BELROREX.NET_SDK_USER_ERROR_NO_USER:
-                case BELROREX.NET_SDK_USER_ERROR_USER_OR_PASSWORD_IS_NULL:
+                case DVR_NET_SDK.NET_SDK_PASSWORD_ERROR:
+                case DVR_NET_SDK.NET_SDK_USERNOTEXIST:
+                case DVR_NET_SDK.NET_SDK_USER_ERROR_NO_USER:
+                case DVR_NET_SDK.NET_SDK_USER_ERROR_USER_OR_PASSWORD_IS_NULL:
                     return DeviceStatus.WRONG_CREDENTIALS;
-                case BELROREX.NET_SDK_LOGIN_REFUSED:
+                case DVR_NET_SDK.NET_SDK_LOGIN_REFUSED:
                     return DeviceStatus.ACCOUNT_BLOCKED;
-                case BELROREX.NET_SDK_OVER_MAXLINK:
-                case BELROREX.NET_SDK_MAX_NUM:
-                case BELROREX.NET_SDK_MAX_USERNUM:
+                case DVR_NET_SDK.NET_SDK_OVER_MAXLINK:
+                case DVR_NET_SDK.NET_SDK_MAX_NUM:
+                case DVR_NET_SDK.NET_SDK_MAX_USERNUM:
                     return DeviceStatus.MAX_USERS;
-                case BELROREX.NET_SDK_NETWORK_FAIL_CONNECT:
-                case BELROREX.NET_SDK_NETWORK_NOT_CONNECT:
-                case BELROREX.NET_SDK_NETWORK_SEND_ERROR:
-                case BELROREX.NET_SDK_NETWORK_RECV_ERROR:
-                case BELROREX.NET_SDK_NETWORK_RECV_TIMEOUT:
-                case BELROREX.NET_SDK_DEVICE_OFFLINE:
+                case DVR_NET_SDK.NET_SDK_NETWORK_FAIL_CONNECT:
+                case DVR_NET_SDK.NET_SDK_NETWORK_NOT_CONNECT:
+                case DVR_NET_SDK.NET_SDK_NETWORK_SEND_ERROR:
+                case DVR_NET_SDK.NET_SDK_NETWORK_RECV_ERROR:
+                case DVR_NET_SDK.NET_SDK_NETWORK_RECV_TIMEOUT:
+                case DVR_NET_SDK.NET_SDK_DEVICE_OFFLINE:
                     return DeviceStatus.DEVICE_OFFLINE;
                 default:
                     return DeviceStatus.UNKNOWN_DEVICE;
@@ -92,7 +92,7 @@ namespace DeviceLib.FendatorSmart
         /// <summary> Takes the status and connectivity the last SDK call left. </summary>
         private void UpdateStatus(bool aSucceeded)
         {
-            this.Status = aSucceeded ? DeviceStatus.EVERYTHING_OK : StatusFromError(BELROREX.NET_SDK_GetLastError());
+            this.Status = aSucceeded ? DeviceStatus.EVERYTHING_OK : StatusFromError(DVR_NET_SDK.NET_SDK_GetLastError());
             this.ConnLevel = aSucceeded ? ConnectivityLevel.ONLINE : ConnectivityLevel.OFFLINE;
             this.IsOnline = aSucceeded;
         }
@@ -107,8 +107,8 @@ namespace DeviceLib.FendatorSmart
 
             try
             {
-                BELROREX.NET_SDK_DEVICEINFO theInfo = new BELROREX.NET_SDK_DEVICEINFO();
-                this.LoginId = BELROREX.NET_SDK_LoginEx(this.Address, this.Port, this.theUsername, this.thePassword, ref theInfo, BELROREX.NET_SDK_CONNECT_TYPE.NET_SDK_CONNECT_TCP, string.Empty);
+                DVR_NET_SDK.NET_SDK_DEVICEINFO theInfo = new DVR_NET_SDK.NET_SDK_DEVICEINFO();
+                this.LoginId = DVR_NET_SDK.NET_SDK_LoginEx(this.Address, this.Port, this.theUsername, this.thePassword, ref theInfo, DVR_NET_SDK.NET_SDK_CONNECT_TYPE.NET_SDK_CONNECT_TCP, string.Empty);
                 this.UpdateStatus(this.LoginId != -1);
                 if (this.LoginId == -1)
                 {
@@ -144,7 +144,7 @@ namespace DeviceLib.FendatorSmart
             {
                 if (this.LoginId != -1)
                 {
-                    retval = BELROREX.NET_SDK_Logout(this.LoginId);
+                    retval = DVR_NET_SDK.NET_SDK_Logout(this.LoginId);
                 }
             }
             catch (Exception ex)
@@ -176,8 +176,8 @@ namespace DeviceLib.FendatorSmart
             }
             else
             {
-                BELROREX.DD_TIME theTime = new BELROREX.DD_TIME();
-                this.UpdateStatus(BELROREX.NET_SDK_GetDeviceTime(this.LoginId, ref theTime));
+                DVR_NET_SDK.DD_TIME theTime = new DVR_NET_SDK.DD_TIME();
+                this.UpdateStatus(DVR_NET_SDK.NET_SDK_GetDeviceTime(this.LoginId, ref theTime));
             }
 
             return this.ConnLevel == ConnectivityLevel.ONLINE;
@@ -186,13 +186,13 @@ namespace DeviceLib.FendatorSmart
         /// <summary> Arms the device through its alarm channel. </summary>
         public override bool Arm()
         {
-            this.theAlarmHandle = BELROREX.NET_SDK_SetupAlarmChan(this.LoginId);
+            this.theAlarmHandle = DVR_NET_SDK.NET_SDK_SetupAlarmChan(this.LoginId);
             return this.theAlarmHandle != -1;
         }
 
         public override bool Disarm()
         {
-            bool retval = this.theAlarmHandle != -1 && BELROREX.NET_SDK_CloseAlarmChan(this.theAlarmHandle);
+            bool retval = this.theAlarmHandle != -1 && DVR_NET_SDK.NET_SDK_CloseAlarmChan(this.theAlarmHandle);
             this.theAlarmHandle = -1;
             return retval;
         }
@@ -205,10 +205,10 @@ namespace DeviceLib.FendatorSmart
         /// <summary> Gives the recorder's time, or DateTime.MinValue. </summary>
         public override DateTime GetCurrentTime(int aChannel = -1)
         {
-            BELROREX.DD_TIME theTime = new BELROREX.DD_TIME();
+            DVR_NET_SDK.DD_TIME theTime = new DVR_NET_SDK.DD_TIME();
             try
             {
-                if (BELROREX.NET_SDK_GetDeviceTime(this.LoginId, ref theTime))
+                if (DVR_NET_SDK.NET_SDK_GetDeviceTime(this.LoginId, ref theTime))
                 {
                     return FromDdTime(theTime);
                 }
@@ -227,11 +227,11 @@ namespace DeviceLib.FendatorSmart
             int thePlayId = -1;
             try
             {
-                BELROREX.NET_SDK_CLIENTINFO theClient = new BELROREX.NET_SDK_CLIENTINFO();
+                DVR_NET_SDK.NET_SDK_CLIENTINFO theClient = new DVR_NET_SDK.NET_SDK_CLIENTINFO();
                 theClient.lChannel = this.InternalChannel[aChannel];
-                theClient.streamType = (int)(anIsHD ? BELROREX.NET_SDK_STREAM_TYPE.NET_SDK_MAIN_STREAM : BELROREX.NET_SDK_STREAM_TYPE.NET_SDK_SUB_STREAM);
+                theClient.streamType = (int)(anIsHD ? DVR_NET_SDK.NET_SDK_STREAM_TYPE.NET_SDK_MAIN_STREAM : DVR_NET_SDK.NET_SDK_STREAM_TYPE.NET_SDK_SUB_STREAM);
                 theClient.hPlayWnd = aHWnd;
-                IntPtr theHandle = BELROREX.NET_SDK_LivePlay(this.LoginId, ref theClient, null, IntPtr.Zero);
+                IntPtr theHandle = DVR_NET_SDK.NET_SDK_LivePlay(this.LoginId, ref theClient, null, IntPtr.Zero);
                 if (theHandle != IntPtr.Zero)
                 {
                     thePlayId = theHandle.ToInt32();
@@ -251,7 +251,7 @@ namespace DeviceLib.FendatorSmart
             bool retval = false;
             try
             {
-                retval = BELROREX.NET_SDK_StopLivePlay(new IntPtr(aPlayId));
+                retval = DVR_NET_SDK.NET_SDK_StopLivePlay(new IntPtr(aPlayId));
                 foreach (KeyValuePair<int, int> theLive in new List<KeyValuePair<int, int>>(this.theLiveHandles))
                 {
                     if (theLive.Value == aPlayId)
@@ -274,7 +274,7 @@ namespace DeviceLib.FendatorSmart
             string theFile = $"{aFilePath}.jpg";
             try
             {
-                return BELROREX.NET_SDK_CaptureJPEGFile_V2(this.LoginId, this.InternalChannel[aChannel], theFile) ? theFile : string.Empty;
+                return DVR_NET_SDK.NET_SDK_CaptureJPEGFile_V2(this.LoginId, this.InternalChannel[aChannel], theFile) ? theFile : string.Empty;
             }
             catch (Exception ex)
             {
@@ -298,7 +298,7 @@ namespace DeviceLib.FendatorSmart
                 this.theRecordingPlays.Add(thePlayId);
             }
 
-            if (thePlayId != -1 && BELROREX.NET_SDK_SaveLiveData(thePlayId, theFile))
+            if (thePlayId != -1 && DVR_NET_SDK.NET_SDK_SaveLiveData(thePlayId, theFile))
             {
                 return new Tuple<int, string>(thePlayId, theFile);
             }
@@ -308,7 +308,7 @@ namespace DeviceLib.FendatorSmart
 
         public override void StopLiveVideoSave(int aLiveVideoId)
         {
-            BELROREX.NET_SDK_StopSaveLiveData(aLiveVideoId);
+            DVR_NET_SDK.NET_SDK_StopSaveLiveData(aLiveVideoId);
             if (this.theRecordingPlays.Remove(aLiveVideoId))
             {
                 this.Stop(aLiveVideoId);
@@ -318,7 +318,7 @@ namespace DeviceLib.FendatorSmart
         /// <summary> Starts a PTZ command on a live play, or stops it when aStop. </summary>
         private void Ptz(int aPlayId, int aCommand, bool aStop, int aSpeed)
         {
-            BELROREX.NET_SDK_PTZControl(new IntPtr(aPlayId), aStop ? PTZ_STOP : aCommand, Math.Max(MIN_SPEED, Math.Min(MAX_SPEED, aSpeed)));
+            DVR_NET_SDK.NET_SDK_PTZControl(new IntPtr(aPlayId), aStop ? PTZ_STOP : aCommand, Math.Max(MIN_SPEED, Math.Min(MAX_SPEED, aSpeed)));
         }
 
         public override void IncreaseZoom(int aChannel, bool aStop, int aPlayId)
@@ -363,12 +363,12 @@ namespace DeviceLib.FendatorSmart
 
         public override void MoveToPresetPosition(int aChannel, int aPosition, int aPlayId)
         {
-            BELROREX.NET_SDK_PTZPreset(new IntPtr(aPlayId), PRESET_GOTO, aPosition);
+            DVR_NET_SDK.NET_SDK_PTZPreset(new IntPtr(aPlayId), PRESET_GOTO, aPosition);
         }
 
         public override void SetPositionToPresetIndex(int aChannel, int aPosition, int aPlayId)
         {
-            BELROREX.NET_SDK_PTZPreset(new IntPtr(aPlayId), PRESET_SET, aPosition);
+            DVR_NET_SDK.NET_SDK_PTZPreset(new IntPtr(aPlayId), PRESET_SET, aPosition);
         }
 
         /// <summary> Digital zoom is not supported. </summary>
@@ -382,9 +382,9 @@ namespace DeviceLib.FendatorSmart
         {
             try
             {
-                BELROREX.DD_TIME theStart = ToDdTime(aStartTime);
-                BELROREX.DD_TIME theStop = ToDdTime(aStopTime);
-                IntPtr theHandle = BELROREX.NET_SDK_PlayBackByTime(this.LoginId, new int[] { this.InternalChannel[aChannel] }, 1, ref theStart, ref theStop, ref aHWnd);
+                DVR_NET_SDK.DD_TIME theStart = ToDdTime(aStartTime);
+                DVR_NET_SDK.DD_TIME theStop = ToDdTime(aStopTime);
+                IntPtr theHandle = DVR_NET_SDK.NET_SDK_PlayBackByTime(this.LoginId, new int[] { this.InternalChannel[aChannel] }, 1, ref theStart, ref theStop, ref aHWnd);
                 return theHandle == IntPtr.Zero ? -1 : theHandle.ToInt32();
             }
             catch (Exception ex)
@@ -397,20 +397,20 @@ namespace DeviceLib.FendatorSmart
 
         public override int StopPlayback(int aPlayId)
         {
-            return PlaybackControl(aPlayId, BELROREX.NET_SDK_PLAYCTRL_TYPE.NET_SDK_PLAYCTRL_STOP);
+            return PlaybackControl(aPlayId, DVR_NET_SDK.NET_SDK_PLAYCTRL_TYPE.NET_SDK_PLAYCTRL_STOP);
         }
 
         /// <summary> True pauses and false resumes, as for EZVIZ devices. </summary>
         public override int PausePlayback(int aPlayId, bool aResume)
         {
-            return PlaybackControl(aPlayId, aResume ? BELROREX.NET_SDK_PLAYCTRL_TYPE.NET_SDK_PLAYCTRL_PAUSE : BELROREX.NET_SDK_PLAYCTRL_TYPE.NET_SDK_PLAYCTRL_RESUME);
+            return PlaybackControl(aPlayId, aResume ? DVR_NET_SDK.NET_SDK_PLAYCTRL_TYPE.NET_SDK_PLAYCTRL_PAUSE : DVR_NET_SDK.NET_SDK_PLAYCTRL_TYPE.NET_SDK_PLAYCTRL_RESUME);
         }
 
         /// <summary> Gives 0 when the playback takes the control, else -1. </summary>
-        private static int PlaybackControl(int aPlayId, BELROREX.NET_SDK_PLAYCTRL_TYPE aControl)
+        private static int PlaybackControl(int aPlayId, DVR_NET_SDK.NET_SDK_PLAYCTRL_TYPE aControl)
         {
             uint thePosition = 0;
-            return BELROREX.NET_SDK_PlayBackControl(aPlayId, aControl, 0, ref thePosition) ? 0 : -1;
+            return DVR_NET_SDK.NET_SDK_PlayBackControl(aPlayId, aControl, 0, ref thePosition) ? 0 : -1;
         }
 
         /// <summary> Adds one record per file the recorder holds in the range; 0, or -1 when the search fails. </summary>
@@ -418,23 +418,23 @@ namespace DeviceLib.FendatorSmart
         {
             try
             {
-                BELROREX.DD_TIME theStart = ToDdTime(aStartTime);
-                BELROREX.DD_TIME theStop = ToDdTime(anEndTime);
-                IntPtr theFind = BELROREX.NET_SDK_FindFile(this.LoginId, this.InternalChannel[aChannel], ref theStart, ref theStop);
+                DVR_NET_SDK.DD_TIME theStart = ToDdTime(aStartTime);
+                DVR_NET_SDK.DD_TIME theStop = ToDdTime(anEndTime);
+                IntPtr theFind = DVR_NET_SDK.NET_SDK_FindFile(this.LoginId, this.InternalChannel[aChannel], ref theStart, ref theStop);
                 if (theFind == IntPtr.Zero)
                 {
                     return -1;
                 }
 
-                BELROREX.NET_SDK_REC_FILE theFile = new BELROREX.NET_SDK_REC_FILE();
-                while (BELROREX.NET_SDK_FindNextFile(theFind, ref theFile) == FILE_FOUND)
+                DVR_NET_SDK.NET_SDK_REC_FILE theFile = new DVR_NET_SDK.NET_SDK_REC_FILE();
+                while (DVR_NET_SDK.NET_SDK_FindNextFile(theFind, ref theFile) == FILE_FOUND)
                 {
                     FendatorRecord theRecord = new FendatorRecord((int)theFile.dwFileIndex, RecordType(theFile.dwRecType), FromDdTime(theFile.startTime), FromDdTime(theFile.stopTime));
                     theRecord.theIsLocked = (int)theFile.bFileLocked;
                     aRecRecordList.Add(theRecord);
                 }
 
-                BELROREX.NET_SDK_FindClose(theFind);
+                DVR_NET_SDK.NET_SDK_FindClose(theFind);
                 return 0;
             }
             catch (Exception ex)
@@ -448,24 +448,24 @@ namespace DeviceLib.FendatorSmart
         /// <summary> Maps the SDK's record type bits to the record's file type. </summary>
         private static FendatorRecord.RecordFileType RecordType(uint aType)
         {
-            BELROREX.DD_RECORD_TYPE theType = (BELROREX.DD_RECORD_TYPE)aType;
-            if ((theType & BELROREX.DD_RECORD_TYPE.DD_RECORD_TYPE_MOTION) != 0)
+            DVR_NET_SDK.DD_RECORD_TYPE theType = (DVR_NET_SDK.DD_RECORD_TYPE)aType;
+            if ((theType & DVR_NET_SDK.DD_RECORD_TYPE.DD_RECORD_TYPE_MOTION) != 0)
             {
                 return FendatorRecord.RecordFileType.MOTION_DETECTION;
             }
-            if ((theType & BELROREX.DD_RECORD_TYPE.DD_RECORD_TYPE_SENSOR) != 0)
+            if ((theType & DVR_NET_SDK.DD_RECORD_TYPE.DD_RECORD_TYPE_SENSOR) != 0)
             {
                 return FendatorRecord.RecordFileType.ALARM_RECORDING;
             }
-            if ((theType & (BELROREX.DD_RECORD_TYPE.DD_RECORD_TYPE_INTELLIGENT | BELROREX.DD_RECORD_TYPE.DD_RECORD_TYPE_BEHAVIOR)) != 0)
+            if ((theType & (DVR_NET_SDK.DD_RECORD_TYPE.DD_RECORD_TYPE_INTELLIGENT | DVR_NET_SDK.DD_RECORD_TYPE.DD_RECORD_TYPE_BEHAVIOR)) != 0)
             {
                 return FendatorRecord.RecordFileType.INTELLIGENT_RECORDING;
             }
-            if ((theType & BELROREX.DD_RECORD_TYPE.DD_RECORD_TYPE_PIR) != 0)
+            if ((theType & DVR_NET_SDK.DD_RECORD_TYPE.DD_RECORD_TYPE_PIR) != 0)
             {
                 return FendatorRecord.RecordFileType.PIR_ALARM;
             }
-            if ((theType & BELROREX.DD_RECORD_TYPE.DD_RECORD_TYPE_MANUAL) != 0)
+            if ((theType & DVR_NET_SDK.DD_RECORD_TYPE.DD_RECORD_TYPE_MANUAL) != 0)
             {
                 return FendatorRecord.RecordFileType.MANUAL_RECORDING;
             }
@@ -482,9 +482,9 @@ namespace DeviceLib.FendatorSmart
             string theFile = anAddExtension ? filePath + VIDEO_EXTENSION : filePath;
             try
             {
-                BELROREX.DD_TIME theStart = ToDdTime(startTime);
-                BELROREX.DD_TIME theStop = ToDdTime(stopTime);
-                int theHandle = BELROREX.NET_SDK_GetFileByTimeEx(this.LoginId, this.InternalChannel[channelNum], ref theStart, ref theStop, theFile, false, false, null, IntPtr.Zero);
+                DVR_NET_SDK.DD_TIME theStart = ToDdTime(startTime);
+                DVR_NET_SDK.DD_TIME theStop = ToDdTime(stopTime);
+                int theHandle = DVR_NET_SDK.NET_SDK_GetFileByTimeEx(this.LoginId, this.InternalChannel[channelNum], ref theStart, ref theStop, theFile, false, false, null, IntPtr.Zero);
                 if (theHandle != -1)
                 {
                     int theProgress = 0;
@@ -524,12 +524,12 @@ namespace DeviceLib.FendatorSmart
 
         public override int GetDownloadProgress(int aDownload, int aChannel = -1)
         {
-            return BELROREX.NET_SDK_GetDownloadPos(aDownload);
+            return DVR_NET_SDK.NET_SDK_GetDownloadPos(aDownload);
         }
 
         public override bool StopDownload(int aFileHandle)
         {
-            return BELROREX.NET_SDK_StopGetFile(aFileHandle);
+            return DVR_NET_SDK.NET_SDK_StopGetFile(aFileHandle);
         }
 
         /// <summary> The SDK does not tell a stream's size. </summary>
@@ -548,10 +548,10 @@ namespace DeviceLib.FendatorSmart
         {
             if (!this.theLiveHandles.ContainsValue(aPlayHandle))
             {
-                return PlaybackControl(aPlayHandle, BELROREX.NET_SDK_PLAYCTRL_TYPE.NET_SDK_PLAYCTRL_STARTAUDIO) == 0;
+                return PlaybackControl(aPlayHandle, DVR_NET_SDK.NET_SDK_PLAYCTRL_TYPE.NET_SDK_PLAYCTRL_STARTAUDIO) == 0;
             }
 
-            bool retval = BELROREX.NET_SDK_OpenSound(aPlayHandle);
+            bool retval = DVR_NET_SDK.NET_SDK_OpenSound(aPlayHandle);
             this.theSoundHandle = retval ? aPlayHandle : this.theSoundHandle;
             return retval;
         }
@@ -560,16 +560,16 @@ namespace DeviceLib.FendatorSmart
         {
             if (!this.theLiveHandles.ContainsValue(aPlayHandle))
             {
-                return PlaybackControl(aPlayHandle, BELROREX.NET_SDK_PLAYCTRL_TYPE.NET_SDK_PLAYCTRL_STOPAUDIO) == 0;
+                return PlaybackControl(aPlayHandle, DVR_NET_SDK.NET_SDK_PLAYCTRL_TYPE.NET_SDK_PLAYCTRL_STOPAUDIO) == 0;
             }
 
-            return BELROREX.NET_SDK_CloseSound();
+            return DVR_NET_SDK.NET_SDK_CloseSound();
         }
 
         /// <summary> Sets the volume (0-100) of the live play whose sound is on. </summary>
         public override bool SetVolume(short aVolume = 100)
         {
-            return BELROREX.NET_SDK_SetVoiceComClientVolume(this.theSoundHandle, (ushort)aVolume);
+            return DVR_NET_SDK.NET_SDK_SetVoiceComClientVolume(this.theSoundHandle, (ushort)aVolume);
         }
 
         /// <summary> A recorder's streams are not encrypted, so there is no key to set. </summary>
@@ -586,12 +586,12 @@ namespace DeviceLib.FendatorSmart
         /// <summary> Turns the 360° correction of a fisheye live play on or off. </summary>
         public override bool SetFisheyeConfig(int aChannel, bool anEnabled, int aPlayId)
         {
-            return BELROREX.NET_SDK_SetFishEyeAdjust(new IntPtr(aPlayId), anEnabled ? BELROREX.FISHEYE_MODE.FISHEYE_ROOF_360 : BELROREX.FISHEYE_MODE.FISHEYE_ORIGNAL);
+            return DVR_NET_SDK.NET_SDK_SetFishEyeAdjust(new IntPtr(aPlayId), anEnabled ? DVR_NET_SDK.FISHEYE_MODE.FISHEYE_ROOF_360 : DVR_NET_SDK.FISHEYE_MODE.FISHEYE_ORIGNAL);
         }
 
-        private static BELROREX.DD_TIME ToDdTime(DateTime aTime)
+        private static DVR_NET_SDK.DD_TIME ToDdTime(DateTime aTime)
         {
-            BELROREX.DD_TIME theTime = new BELROREX.DD_TIME();
+            DVR_NET_SDK.DD_TIME theTime = new DVR_NET_SDK.DD_TIME();
             theTime.second = (byte)aTime.Second;
             theTime.minute = (byte)aTime.Minute;
             theTime.hour = (byte)aTime.Hour;
@@ -602,7 +602,7 @@ namespace DeviceLib.FendatorSmart
             return theTime;
         }
 
-        private static DateTime FromDdTime(BELROREX.DD_TIME aTime)
+        private static DateTime FromDdTime(DVR_NET_SDK.DD_TIME aTime)
         {
             return new DateTime(aTime.year, aTime.month, aTime.mday, aTime.hour, aTime.minute, aTime.second);
         }

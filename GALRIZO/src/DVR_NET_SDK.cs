@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 
 namespace GALRIZO
 {
-    public class BELROREX
+    public class DVR_NET_SDK
     {
         /// <summary>
         /// Every import in this class loads from this relative path, so the native library has to
