@@ -15,7 +15,7 @@ namespace DeviceLib
         public static readonly string COMPOSITE_STRING = "Composite";
         public static readonly string UNIVIEW_STRING = "Uniview";
         public static readonly string EZVIZ_STRING = "Ezviz";
-        public static readonly string T_SASM_STRING = "FendatorSmart";
+        public static readonly string FENDATOR_SMART_STRING = "FendatorSmart";
 
         /// <summary>
         /// Ids are not contiguous: there is no 3 or 4, so an id cannot be used as an index into
@@ -27,13 +27,13 @@ namespace DeviceLib
         public static readonly DeviceVendor COMPOSITE = new DeviceVendor(2, COMPOSITE_STRING);
         public static readonly DeviceVendor UNIVIEW = new DeviceVendor(5, UNIVIEW_STRING);        
         public static readonly DeviceVendor EZVIZ = new DeviceVendor(6, EZVIZ_STRING);
-        public static readonly DeviceVendor T_SASM = new DeviceVendor(7, T_SASM_STRING);
+        public static readonly DeviceVendor FENDATOR_SMART = new DeviceVendor(7, FENDATOR_SMART_STRING);
 
         /// <summary>
         /// Must stay after the fields it lists, because static initializers run in text order and
         /// earlier placement would fill it with nulls.
         /// </summary>
-        public static readonly List<DeviceVendor> Vendors = new List<DeviceVendor>() { UNKNOWN, FENDATOR, XSECURITY, COMPOSITE, UNIVIEW, EZVIZ, T_SASM };
+        public static readonly List<DeviceVendor> Vendors = new List<DeviceVendor>() { UNKNOWN, FENDATOR, XSECURITY, COMPOSITE, UNIVIEW, EZVIZ, FENDATOR_SMART };
 
         private string vendorString;
         private int vendor;

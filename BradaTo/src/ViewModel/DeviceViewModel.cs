@@ -372,7 +372,7 @@ namespace BradaTo.ViewModel
         {
             get
             {
-                return (this.Vendor == DeviceVendor.T_SASM_STRING);
+                return (this.Vendor == DeviceVendor.FENDATOR_SMART_STRING);
             }
 
             private set

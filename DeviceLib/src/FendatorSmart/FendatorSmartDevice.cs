@@ -53,7 +53,7 @@ namespace DeviceLib.FendatorSmart
         public FendatorSmartDevice(string anAddress, int aPort, string anUsername, string aPassword, int aChannel)
             : base(anAddress, aPort == 0 ? DEFAULT_PORT : aPort, anUsername, aPassword, aChannel)
         {
-            this.DevVendor = DeviceVendor.T_SASM;
+            this.DevVendor = DeviceVendor.FENDATOR_SMART;
             this.Connect();
         }
 
