@@ -14,7 +14,6 @@ namespace BradaTo.Converters
             int thePlayState;
 
             ViewModel.DeviceStatus theDeviceStatus = aValues[0] as ViewModel.DeviceStatus;		// Status
-            ViewModel.DeviceViewModel theDeviceViewModel = aValues[1] as ViewModel.DeviceViewModel;
 
             if (theDeviceStatus != null && theDeviceStatus == ViewModel.DeviceStatus.EVERYTHING_OK)
             {

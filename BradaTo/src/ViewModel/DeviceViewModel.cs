@@ -306,7 +306,7 @@ namespace BradaTo.ViewModel
                 bool _res = false;
                 if (this.theDevice != null)
                 {
-                    _res = ((this.theDevice as CompositeDevice) != null) ? true : false;
+                    _res = this.theDevice is CompositeDevice;
                 }
 
                 return _res;
@@ -642,7 +642,7 @@ namespace BradaTo.ViewModel
             this.Username = anUsername;
             this.Password = aPassword;
             this.Vendor = aVendor;
-            this.theDevice = DeviceManager.CreateDevice(IpAddress, Port, Username, Password, -1);
+            this.theDevice = DeviceManager.CreateDevice(IpAddress, Port, Username, Password, UNINITIALIZED);
 
             // The port reported by the created device replaces aPort. It is written to the field
             // directly, so no PortEx/Port change notification is raised.
@@ -1412,8 +1412,7 @@ namespace BradaTo.ViewModel
             // On an exception, whatever models were already added are still returned.
             try
             {
-                List<DeviceLib.Ezviz.EzvizDeviceInfo> _devList = new List<DeviceLib.Ezviz.EzvizDeviceInfo>();
-                _devList = DeviceManager.GetEzvizDevices(this.theDevice);
+                List<DeviceLib.Ezviz.EzvizDeviceInfo> _devList = DeviceManager.GetEzvizDevices(this.theDevice);
 
                 // Entries are grouped by runs of equal deviceId, and the last entry of each run
                 // becomes one view model. For example, ids A,A,B,C,C produce entries 1, 2 and 4,
@@ -1429,14 +1428,14 @@ namespace BradaTo.ViewModel
                         // ended. This is why the first entry can never be emitted here.
                         if (_devList[i].deviceId != _tempVal)
                         {
-                            _res.Add(new DeviceViewModel(theDevice.AccessTokenStr, _devList[i - 1].deviceName, _devList[i - 1].deviceId, _devList[i - 1].deviceSerial, (int)_devList[i - 1].isShared, theDevice.SessionIdStr));
+                            _res.Add(new DeviceViewModel(theDevice.AccessTokenStr, _devList[i - 1].deviceName, _devList[i - 1].deviceId, _devList[i - 1].deviceSerial, _devList[i - 1].isShared, theDevice.SessionIdStr));
                             _tempVal = _devList[i].deviceId;
                         }
                     }
 
                     // The loop only emits a run when the next run starts, so the final run is
                     // emitted after the loop.
-                    _res.Add(new DeviceViewModel(theDevice.AccessTokenStr, _devList[_devList.Count - 1].deviceName, _devList[_devList.Count - 1].deviceId, _devList[_devList.Count - 1].deviceSerial, (int)_devList[_devList.Count - 1].isShared, theDevice.SessionIdStr));
+                    _res.Add(new DeviceViewModel(theDevice.AccessTokenStr, _devList[_devList.Count - 1].deviceName, _devList[_devList.Count - 1].deviceId, _devList[_devList.Count - 1].deviceSerial, _devList[_devList.Count - 1].isShared, theDevice.SessionIdStr));
                 }
             }
             catch (Exception ex)

@@ -173,7 +173,7 @@ namespace DeviceLib.Ezviz
 					{
 						this.AllocSession();
 						HKNetSDKCS.OpenSDK_Mid_Login(ref this.theAccessToken, ref x);
-						this.LoginId = x > 0 ? ((IntPtr)this.theAccessToken).ToInt32() : -1;
+						this.LoginId = x > 0 ? this.theAccessToken.ToInt32() : -1;
 						this.Status = x > 0 ? Device.DeviceStatus.EVERYTHING_OK : Device.DeviceStatus.OPERATION_FAILED;
 
 						this.AccessTokenStr = Marshal.PtrToStringAnsi(this.theAccessToken, x);
@@ -287,7 +287,7 @@ namespace DeviceLib.Ezviz
 		private static void MessageHandlerCallback(IntPtr SessionId, uint aMsgType, uint anError, string Info, IntPtr pUser)
 		{
 			// handling responses to async calls using this handler (call OpenSDK_SetMessageCallBackEx before any async call made)
-			if (aMsgType == 20 && anError == 0)
+			if (aMsgType == (uint)HKNetSDKCS.MessageType.INS_RECORD_FILE && anError == 0)
 			{
 				// search file result in Json format
 				theRecordingList = JsonConvert.DeserializeObject<EzvizRecordingListRootObject>(Info).Results;
@@ -705,7 +705,7 @@ namespace DeviceLib.Ezviz
 		public override string GetSnapshot(int aChannel, string aFilePath, bool aBigestSize, bool aBestQuality)
 		{
 			// Same function is used for the snapshot
-			string k = $"{aFilePath}.{"jpeg"}";
+			string k = $"{aFilePath}.jpeg";
 			if (HKNetSDKCS.OpenSDK_CapturePicture(this.SessionIdStr, k) == -1)
 			{
 				k = string.Empty;
