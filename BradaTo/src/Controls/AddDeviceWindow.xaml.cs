@@ -141,24 +141,24 @@ namespace BradaTo.Controls
 
         private void SaveNewDevice_Executed(object sender, ExecutedRoutedEventArgs e)
         {
-            // In this method isBlackBox means that the name and the IP address are both non-null
+            // In this method isFilledIn means that the name and the IP address are both non-null
             // and non-empty.
-            Boolean isBlackBox = false;
+            Boolean isFilledIn = false;
 
-            isBlackBox = (((DataContext as BradaToViewModel).NewDevice.FriendlyName != null) && ((DataContext as BradaToViewModel).NewDevice.FriendlyName != String.Empty) &&
+            isFilledIn = (((DataContext as BradaToViewModel).NewDevice.FriendlyName != null) && ((DataContext as BradaToViewModel).NewDevice.FriendlyName != String.Empty) &&
                           ((DataContext as BradaToViewModel).NewDevice.IpAddress != null) && ((DataContext as BradaToViewModel).NewDevice.IpAddress != String.Empty));
 
             // Input is locked and the connecting animation is shown before the command is queued,
             // so the save cannot be started twice.
-            if (isBlackBox)
+            if (isFilledIn)
             {
-                this.LabelName.IsEnabled = !isBlackBox;
-                this.GridName.IsEnabled = !isBlackBox;
-                this.GroupBoxLogin.IsEnabled = !isBlackBox;
-                this.GroupBoxNetwork.IsEnabled = !isBlackBox;
-                this.buttonSave.IsEnabled = !isBlackBox;
+                this.LabelName.IsEnabled = !isFilledIn;
+                this.GridName.IsEnabled = !isFilledIn;
+                this.GroupBoxLogin.IsEnabled = !isFilledIn;
+                this.GroupBoxNetwork.IsEnabled = !isFilledIn;
+                this.buttonSave.IsEnabled = !isFilledIn;
 
-                BorderAnimation.Visibility = (isBlackBox) ? Visibility.Visible : Visibility.Hidden;
+                BorderAnimation.Visibility = (isFilledIn) ? Visibility.Visible : Visibility.Hidden;
 
                 // Task.Run only hops straight back onto the dispatcher. That defers the command
                 // until after this handler returns, which lets the disabled state and animation
@@ -205,24 +205,24 @@ namespace BradaTo.Controls
 
         private void EditDevice_Executed(object sender, ExecutedRoutedEventArgs e)
         {
-            Boolean isBlackBox = false;
+            Boolean isFilledIn = false;
 
             // Editing also requires a username, on top of the name and IP address.
-            isBlackBox = (((DataContext as BradaToViewModel).ModifiedDevice.FriendlyName != null) && ((DataContext as BradaToViewModel).ModifiedDevice.FriendlyName != String.Empty) &&
+            isFilledIn = (((DataContext as BradaToViewModel).ModifiedDevice.FriendlyName != null) && ((DataContext as BradaToViewModel).ModifiedDevice.FriendlyName != String.Empty) &&
                           ((DataContext as BradaToViewModel).ModifiedDevice.IpAddress != null) && ((DataContext as BradaToViewModel).ModifiedDevice.IpAddress != String.Empty) &&
                           ((DataContext as BradaToViewModel).ModifiedDevice.Username != null) && ((DataContext as BradaToViewModel).ModifiedDevice.Username != String.Empty));
 
-            if (isBlackBox)
+            if (isFilledIn)
             {
                 // Unlike the add path, these controls are set to true, but the whole window is
                 // then disabled below, which still blocks input while the edit runs.
-                this.LabelName.IsEnabled = isBlackBox;
-                this.GridName.IsEnabled = isBlackBox;
-                this.GroupBoxLogin.IsEnabled = isBlackBox;
-                this.GroupBoxNetwork.IsEnabled = isBlackBox;
-                this.buttonSave.IsEnabled = isBlackBox;
+                this.LabelName.IsEnabled = isFilledIn;
+                this.GridName.IsEnabled = isFilledIn;
+                this.GroupBoxLogin.IsEnabled = isFilledIn;
+                this.GroupBoxNetwork.IsEnabled = isFilledIn;
+                this.buttonSave.IsEnabled = isFilledIn;
 
-                BorderAnimation.Visibility = (isBlackBox) ? Visibility.Visible : Visibility.Hidden;
+                BorderAnimation.Visibility = (isFilledIn) ? Visibility.Visible : Visibility.Hidden;
 
                 this.IsEnabled = false;
 

@@ -17,7 +17,7 @@ namespace BradaTo.Converters
             ViewModel.DeviceStatus theDeviceStatus = aValues[0] as ViewModel.DeviceStatus;		// Status
             bool? theConnection = aValues[1] as bool?;
             string theNumChannels = aValues[2].ToString();
-            bool? theIsFendator = aValues[3] as bool?;
+            bool? theIsEzviz = aValues[3] as bool?;
             int theSharedMode = (int)aValues[4];
             // Unknown_error is the fallback for any status other than EVERYTHING_OK.
             string theImageUrl = new FileInfo(Assembly.GetEntryAssembly().Location).Directory.ToString() + @"\Images\unknown_error";
@@ -54,7 +54,7 @@ namespace BradaTo.Converters
                 {
                     theImageUrl += "_shared";
                 }
-                if(theIsFendator.Value)
+                if(theIsEzviz.Value)
                 {
                     theImageUrl += "_ez";
                 }

@@ -301,13 +301,13 @@ namespace DeviceLib.Ezviz
 		private void AllocSession()
 		{
 			int resSize = 0;
-			IntPtr AccessTokenDec = new IntPtr(0);
+			IntPtr pSession = new IntPtr(0);
 			try
 			{
 				// Every session registers the same static callback, so search results from any
 				// session land in theRecordingList.
-				HKNetSDKCS.OpenSDK_AllocSessionEx(MessageHandlerCallBack, new IntPtr(0), out AccessTokenDec, out resSize);
-				this.SessionIdStr = System.Runtime.InteropServices.Marshal.PtrToStringAnsi(AccessTokenDec, resSize);
+				HKNetSDKCS.OpenSDK_AllocSessionEx(MessageHandlerCallBack, new IntPtr(0), out pSession, out resSize);
+				this.SessionIdStr = System.Runtime.InteropServices.Marshal.PtrToStringAnsi(pSession, resSize);
 			}
 			catch (Exception ex)
 			{
@@ -321,7 +321,7 @@ namespace DeviceLib.Ezviz
 		/// <returns>void.</returns>
 		public override void AllocSessionChannels(int numChannels)
 		{
-			IntPtr AccessTokenDec;
+			IntPtr pSession;
 			int resSize = 0;
 
 			// One session per channel, indexed like aChannel in Play. A failed allocation skips an
@@ -330,12 +330,12 @@ namespace DeviceLib.Ezviz
 
 			for (int ch = 0; ch < numChannels; ch++)
 			{
-				AccessTokenDec = new IntPtr(0);
+				pSession = new IntPtr(0);
 				resSize = 0;
 				try
 				{
-					HKNetSDKCS.OpenSDK_AllocSessionEx(MessageHandlerCallBack, new IntPtr(0), out AccessTokenDec, out resSize);
-					this.SessionIdStrChannels.Add(Marshal.PtrToStringAnsi(AccessTokenDec, resSize));
+					HKNetSDKCS.OpenSDK_AllocSessionEx(MessageHandlerCallBack, new IntPtr(0), out pSession, out resSize);
+					this.SessionIdStrChannels.Add(Marshal.PtrToStringAnsi(pSession, resSize));
 				}
 				catch (Exception ex)
 				{
