@@ -143,9 +143,7 @@ namespace BradaTo.Controls
         {
             // In this method isFilledIn means that the name and the IP address are both non-null
             // and non-empty.
-            Boolean isFilledIn = false;
-
-            isFilledIn = (((DataContext as BradaToViewModel).NewDevice.FriendlyName != null) && ((DataContext as BradaToViewModel).NewDevice.FriendlyName != String.Empty) &&
+            Boolean isFilledIn = (((DataContext as BradaToViewModel).NewDevice.FriendlyName != null) && ((DataContext as BradaToViewModel).NewDevice.FriendlyName != String.Empty) &&
                           ((DataContext as BradaToViewModel).NewDevice.IpAddress != null) && ((DataContext as BradaToViewModel).NewDevice.IpAddress != String.Empty));
 
             // Input is locked and the connecting animation is shown before the command is queued,
@@ -205,10 +203,8 @@ namespace BradaTo.Controls
 
         private void EditDevice_Executed(object sender, ExecutedRoutedEventArgs e)
         {
-            Boolean isFilledIn = false;
-
             // Editing also requires a username, on top of the name and IP address.
-            isFilledIn = (((DataContext as BradaToViewModel).ModifiedDevice.FriendlyName != null) && ((DataContext as BradaToViewModel).ModifiedDevice.FriendlyName != String.Empty) &&
+            Boolean isFilledIn = (((DataContext as BradaToViewModel).ModifiedDevice.FriendlyName != null) && ((DataContext as BradaToViewModel).ModifiedDevice.FriendlyName != String.Empty) &&
                           ((DataContext as BradaToViewModel).ModifiedDevice.IpAddress != null) && ((DataContext as BradaToViewModel).ModifiedDevice.IpAddress != String.Empty) &&
                           ((DataContext as BradaToViewModel).ModifiedDevice.Username != null) && ((DataContext as BradaToViewModel).ModifiedDevice.Username != String.Empty));
 
